@@ -1,0 +1,76 @@
+using System;
+using System.Runtime.Serialization;
+using Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader;
+
+namespace Belsarel.VI.App.Common.RuleBase.BarcodeReader
+{
+    /// <summary>
+    /// CodaBarリーダのルールベースパラメータクラスです。
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class CodaBarReaderParameter : BarcodeReaderParameter
+    {
+        /// <summary>
+        /// CodaBarリーダのルールベースパラメータクラスのインスタンスを初期化します。
+        /// </summary>
+        /// <param name="number">番号</param>
+        public CodaBarReaderParameter(int number) : base(BarcodeReaderMethod.CodaBar, number)
+        {
+            // With only a number given, no resize is set and reading does not stop at this entry.
+            _ResizeSize = null;
+            _IsFinish = false;
+        }
+
+        /// <summary>
+        /// CodaBarリーダのルールベースパラメータクラスのインスタンスを初期化します。
+        /// </summary>
+        /// <param name="number">番号</param>
+        /// <param name="resizeSize">画像サイズ変更</param>
+        /// <param name="isFinish">完了フラグ</param>
+        public CodaBarReaderParameter(int number, int? resizeSize, bool isFinish) : base(BarcodeReaderMethod.CodaBar, number)
+        {
+            _ResizeSize = resizeSize;
+            _IsFinish = isFinish;
+        }
+
+        /// <summary>
+        /// The fields are written directly in the constructors, so building an object raises no
+        /// update event.
+        /// </summary>
+        private int? _ResizeSize;
+        private bool _IsFinish;
+
+        /// <summary>
+        /// 画像サイズ変更を取得、設定します。
+        /// </summary>
+        [DataMember(Name = "resizeSize")]
+        public int? ResizeSize
+        {
+            get => _ResizeSize;
+            set
+            {
+                // The value is stored before the event fires, so handlers see the new value;
+                // setting the same value still raises the event.
+                _ResizeSize = value;
+                UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(RuleBaseType, this)); 
+            }
+        }
+
+        /// <summary>
+        /// 完了フラグを取得、設定します。
+        /// </summary>
+        [DataMember(Name = "isFinish")]
+        public bool IsFinish
+        {
+            get => _IsFinish;
+            set
+            {
+                _IsFinish = value;
+                // A change to the stop flag is reported as an update of the whole parameter, like
+                // ResizeSize.
+                UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(RuleBaseType, this)); 
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Belsarel.VI.App.Common.RuleBase.ImageTransformation;
+
+using System;
+using System.Runtime.Serialization;
+
+[Serializable]
+[DataContract]
+public class InputImageTransformationParameter : ImageTransformationParameter {
+    /// <summary>
+    /// Input stage marks the untransformed image, so its method is Unknown.
+    /// </summary>
+    public InputImageTransformationParameter() : base(
+        Core.Prediction.Image.RuleBase.ImageTransformation.ImageTransformationMethod.Unknown, 0) {
+    }
+}

@@ -1,0 +1,4 @@
+internal struct IntRange {
+  public int Start;
+  public int End;
+}

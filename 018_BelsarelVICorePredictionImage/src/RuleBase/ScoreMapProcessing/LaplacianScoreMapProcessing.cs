@@ -1,0 +1,75 @@
+using Belsarel.VI.Core.Data;
+using Belsarel.VI.Core.Logging;
+
+using System;
+using System.Runtime.Serialization;
+
+namespace Belsarel.VI.Core.Prediction.Image.RuleBase.ScoreMapProcessing;
+
+/// <summary>
+/// Laplacian処理クラスです。
+/// </summary>
+[Serializable]
+[DataContract]
+public class LaplacianScoreMapProcessing : IScoreMapProcessing
+{
+    #region フィールド
+
+    private int _KernelSize;
+
+    #endregion フィールド
+
+    #region プロパティ
+
+    /// <summary>
+    /// KernelSizeを取得・設定します。
+    /// </summary>
+    [DataMember(Name = "kernelSize")]
+    public int KernelSize
+    {
+        get => _KernelSize;
+        set => _KernelSize = value;
+    }
+
+    #endregion プロパティ
+
+    #region コンストラクタ
+
+    /// <summary>
+    /// <see cref="LaplacianScoreMapProcessing"/>クラスの新しいインスタンスを作成します。
+    /// </summary>
+    /// <param name="kernelSize">カーネルサイズ</param>
+    public LaplacianScoreMapProcessing(int kernelSize)
+    {
+        _KernelSize = kernelSize;
+    }
+
+    #endregion コンストラクタ
+
+    #region IImageProcessing メンバ
+
+    /// <summary>
+    /// スコアマップを処理します。
+    /// </summary>
+    /// <param name="scoreMap">スコアマップ</param>
+    public void Process(IImage scoreMap, IImage image = null)
+    {
+        if (scoreMap == null)
+            throw new ArgumentNullException(nameof(scoreMap));
+
+        try
+        {
+            // KernelSize is passed through unchecked, and any limits on it are left to
+            // LaplacianFilter.
+            scoreMap.LaplacianFilter(KernelSize);
+        }
+        catch (Exception e)
+        {
+            // Logged and rethrown, so the chain stops for this score map.
+            LogManager.Logger.Error("Laplacian処理でエラーが発生しました。", e);
+            throw;
+        }
+    }
+
+    #endregion IImageProcessing メンバ
+}

@@ -440,13 +440,12 @@ namespace Belsarel.VI.Core.Package
         public void ArchivePackage(IAppPackage package, string srcDirPath, string dstDirPath, bool removeSrcDir)
         {
             var archivePackageInstaller = GetAppPackageInstaller(package);
-            // The returned task is not awaited, so this method returns before archiving finishes
-            // and any failure is not seen here.
+            // Waits for archiving to finish, so any failure is thrown here.
             archivePackageInstaller.ArchiveAsync(
                 package,
                 srcDirPath,
                 dstDirPath,
-                package.FileName, removeSrcDir);
+                package.FileName, removeSrcDir).GetAwaiter().GetResult();
         }
         public void ArchivePackages(IEnumerable<IAppPackage> packages, string? dstDirPath, bool removeSrcDir)
         {

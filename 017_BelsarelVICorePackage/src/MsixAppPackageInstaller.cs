@@ -58,8 +58,10 @@ namespace Belsarel.VI.Core.Package
 
                         // Removal of the old package runs first; a zero exit code marks it removed
                         // and skips the path redirection step.
-                        process.StartInfo.Arguments = "$package = Get-AppXPackage *MyApp*; Remove-AppxPackage $package.PackageFullName";
+                        process.StartInfo.Arguments = "$package = Get-AppXPackage '*" + EscapeForPowerShell(appPackage.Name) + "*'; Remove-AppxPackage $package.PackageFullName";
                         process.StartInfo.Arguments += " '" + EscapeForPowerShell(filePath) + "'";
+                        try
+                        {
                         process.Start();  // Start process
                         // Blocks until the shell step ends; standard output is redirected but
                         // never read, so large output could stall it.
@@ -67,6 +69,12 @@ namespace Belsarel.VI.Core.Package
 
                         if (process.ExitCode == 0)
                             removedOldAppPackage = true;
+                        }
+                        // No PowerShell (not Windows): go on as when the removal fails.
+                        catch (System.ComponentModel.Win32Exception e)
+                        {
+                            LogManager.Logger!.Warning("Failed to start PowerShell.", e);
+                        }
                     }
 
                     if (!removedOldAppPackage)

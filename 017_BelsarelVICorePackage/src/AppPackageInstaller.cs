@@ -141,6 +141,11 @@ namespace Belsarel.VI.Core.Package
         {
             return Task.Run(() =>
             {
+                // 圧縮元が無ければ既存のアーカイブを消さずに失敗する
+                if (!Directory.Exists(srcDirPath))
+                {
+                    throw new DirectoryNotFoundException("Package directory not found: " + srcDirPath);
+                }
                 Directory.CreateDirectory(dstDirPath);
                 var dstFilePath = Path.Combine(dstDirPath, dstFileName ?? appPackage.FileName);
                 File.Delete(dstFilePath);

@@ -139,8 +139,9 @@ public class ContourList : IDisposable
             using var dilated = new Mat();
             Cv2.Dilate(distance, dilated, null);
             var widths = new List<double>();
-            for (var y = 0; y < distance.Rows; y++)
-                for (var x = 0; x < distance.Cols; x++)
+            var (rows, cols) = (distance.Rows, distance.Cols);
+            for (var y = 0; y < rows; y++)
+                for (var x = 0; x < cols; x++)
                 {
                     var d = distance.At<float>(y, x);
                     if (d > 0 && d >= dilated.At<float>(y, x)) widths.Add(d * 2);

@@ -207,7 +207,7 @@ public interface IImage : IDisposable
 
     IImage CreateResizedImage(int width, int height, ResizeMode mode);
 
-    /// <summary>四角形の4頂点（左上・右上・右下・左下）を長方形に射影変換する</summary>
+    /// <summary>4点で囲む四角形を、画像の大きさのまま画像全体へ射影変換する（点の順序は問わない）</summary>
     void CorrectTrapezoid(IList<PointD> points);
 
     /// <summary>二値画像の最大の白領域を四角形とみなして射影変換する</summary>

@@ -94,8 +94,7 @@ public class DataImageTests
 
         image.CorrectTrapezoid(binary);
 
-        Assert.InRange(image.Width, 198, 203);
-        Assert.InRange(image.Height, 188, 193);
+        Assert.Equal((300, 300), (image.Width, image.Height));
         Assert.True(image.ToDataBytes().Average(b => b) > 245);
     }
 

@@ -619,15 +619,15 @@ public class OpenCvImage : IImage
     public void CorrectTrapezoid(IList<PointD> points)
     {
         if (points == null || points.Count != 4) throw new ArgumentException("Four points are required.", nameof(points));
-        var src = points.Select(p => new Point2f((float)p.X, (float)p.Y)).ToArray();
-        var width = Math.Max(src[0].DistanceTo(src[1]), src[3].DistanceTo(src[2]));
-        var height = Math.Max(src[0].DistanceTo(src[3]), src[1].DistanceTo(src[2]));
-        var (w, h) = ((int)Math.Round(width), (int)Math.Round(height));
-        var dst = new[] { new Point2f(0, 0), new Point2f(w - 1, 0), new Point2f(w - 1, h - 1), new Point2f(0, h - 1) };
+        // 左上・右上・右下・左下を、x+yとx-yの最小・最大で選ぶ
+        var corners = new[]
+        {
+            points.MinBy(p => p.X + p.Y), points.MaxBy(p => p.X - p.Y), points.MaxBy(p => p.X + p.Y), points.MinBy(p => p.X - p.Y),
+        };
+        var src = corners.Select(p => new Point2f((float)p.X, (float)p.Y)).ToArray();
+        var dst = new[] { new Point2f(0, 0), new Point2f(Width - 1, 0), new Point2f(Width - 1, Height - 1), new Point2f(0, Height - 1) };
         using var m = Cv2.GetPerspectiveTransform(src, dst);
-        var result = new Mat();
-        Cv2.WarpPerspective(_Mat, result, m, new Size(w, h));
-        Set(result);
+        Cv2.WarpPerspective(_Mat, _Mat, m, _Mat.Size());
     }
 
     public void CorrectTrapezoid(IImage binarizedImage)
@@ -636,11 +636,7 @@ public class OpenCvImage : IImage
         Cv2.FindContours(binary, out var contours, out _, RetrievalModes.External, ContourApproximationModes.ApproxSimple);
         if (contours.Length == 0) throw new BelsarelException(BelsarelExceptionType.InvalidParameterError);
         var hull = Cv2.ConvexHull(contours.OrderByDescending(c => Cv2.ContourArea(c)).First());
-        // 左上・右上・右下・左下を、x+yとx-yの最小・最大で選ぶ
-        var corners = new[]
-        {
-            hull.MinBy(p => p.X + p.Y), hull.MaxBy(p => p.X - p.Y), hull.MaxBy(p => p.X + p.Y), hull.MinBy(p => p.X - p.Y),
-        };
+        var corners = new[] { hull.MinBy(p => p.X + p.Y), hull.MaxBy(p => p.X - p.Y), hull.MaxBy(p => p.X + p.Y), hull.MinBy(p => p.X - p.Y) };
         CorrectTrapezoid(corners.Select(p => new PointD(p.X, p.Y)).ToList());
     }
 

@@ -55,7 +55,7 @@ public class DataImageTests
     }
 
     [Fact]
-    public void OtsuSplitsATwoLevelImageBetweenItsLevels()
+    public void OtsuAndHistogramSplitATwoLevelImageBetweenItsLevels()
     {
         using var image = Draw(100, 50, m =>
         {
@@ -69,6 +69,8 @@ public class DataImageTests
         Assert.Equal(0, data[10 * 100 + 20]);
         Assert.Equal(255, data[10 * 100 + 70]);
         Assert.Equal(50 * 50, data.Count(b => b == 255));
+        var histogram = new GrayscaleHistogram(image, null).HistogramDictionary[HistogramColorType.Grayscale];
+        Assert.Equal(50.0, new HistogramRange(0.0, 0.5, false, 40).CalcScore(histogram), 3);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-static partial class Module1
+internal static partial class Module1
 {
     /// <summary>
     /// Maps a native pixel-component code onto the managed enumeration, one case per code, with

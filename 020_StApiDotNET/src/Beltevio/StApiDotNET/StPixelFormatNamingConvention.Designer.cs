@@ -7,6 +7,7 @@ namespace Beltevio.StApiDotNET
     #region Public Enumerations
 
     #region enum eStPixelComponent
+#if false // StEnums.cs holds the eStPixelComponent that is built (Module1.3.cs needs its _POL_ members)
 
     /// To use this conversation type of an enum use a cast to (eStPixelComponent).
     public enum eStPixelComponent :
@@ -231,6 +232,7 @@ namespace Beltevio.StApiDotNET
         /// 64 bit float (signed) pixel data.
         Data64f = (uint)StApi.EStPixelComponent_t.Data64f
     }
+#endif
 
     #endregion
 

@@ -56,7 +56,7 @@ namespace Belsarel.VI.Core.Imaging.Keyence
             {
                 // The cast requires GetKeyenceImageTypes to return a List; any other collection
                 // throws InvalidCastException.
-                var keyenceImageTypes = (List<IImageType>)KeyenceImageType.GetKeyenceImageTypes(ReadKeyenceParam("TriggermodeParam").ToString());
+                var keyenceImageTypes = (List<IImageType>)KeyenceImageType.GetKeyenceImageTypes(ReadKeyenceParam("CapturemodeParam").ToString());
                 // Walks backwards so removing index i never shifts entries that are still to be
                 // visited.
                 for (var i = keyenceImageTypes.Count - 1; i >= 0; i--)

@@ -39,9 +39,9 @@ namespace Belsarel.VI.Core.Imaging.Keyence
                 {
                     if (!string.IsNullOrEmpty(filenameFilter))
                         filenameFilter += "|";
-                    filenameFilter += "*." + type;
+                    filenameFilter += type + " (*." + type + ")|*." + type;
                 }
-                // With the two types this gives "설정 파일(*.*)|*.*|*.xml|*.ccl".
+                // With the two types this gives "설정 파일(*.*)|*.*|xml (*.xml)|*.xml|ccl (*.ccl)|*.ccl".
                 return @"설정 파일(*.*)|*.*|" + filenameFilter;
             }
         }

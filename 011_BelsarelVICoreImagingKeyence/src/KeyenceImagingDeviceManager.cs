@@ -12,7 +12,7 @@ namespace Belsarel.VI.Core.Imaging.Keyence
     {
         public IList<IImagingDevice> Devices { get; private set; } = new List<IImagingDevice>();
         private KglSystem _kglSystem;
-        private readonly static string OptoCrevisSetdirPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), @"opto\");
+        private readonly static string OptoCrevisSetdirPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "opto", "CrevisSetdir.exe");
         private bool _isDisposed;
 
         public KeyenceImagingDeviceManager()

@@ -9,11 +9,12 @@ namespace Belsarel.VI.Core.Imaging.Omron
     public class OmronImagingDeviceManager : IImagingDeviceManager, IDisposable
     {
         public IList<IImagingDevice> Devices { get; private set; } = new List<IImagingDevice>();
-        public static readonly CStSystem CStSystem = new CStSystem();
+        public readonly CStSystem CStSystem;
 
         public OmronImagingDeviceManager()
         {
             apiAutoInit = new CStApiAutoInit();
+            CStSystem = new CStSystem();
         }
 
         public void Initialize()
@@ -78,6 +79,7 @@ namespace Belsarel.VI.Core.Imaging.Omron
             {
                 // Devices are released before apiAutoInit shuts down the camera library.
                 DisposeDevices();
+                CStSystem.Dispose();
                 apiAutoInit.Dispose();
 
                 disposedValue = true;

@@ -1,13 +1,14 @@
 #!/usr/bin/env bash
-# Builds each native stand-in stubs/native/<name>/*.cpp into stubs/native/out/lib<name>.so and
-# a copy out/<name>.dll: the files .NET probes for DllImport("<name>") and ("<name>.dll") on Linux.
+# Builds the native stand-ins: every stubs/native/<name>/*.cpp into stubs/native/out/lib<name>.so.
+# A copy named lib<name>.dll.so is made too: .NET on Linux probes lib<name>.so for DllImport("<name>"),
+# but lib<name>.dll.so for DllImport("<name>.dll").
 set -euo pipefail
-here=$(cd "$(dirname "$0")" && pwd)
-mkdir -p "$here/out"
-for dir in "$here"/*/; do
-    name=$(basename "$dir")
-    [ "$name" = out ] && continue
-    ls "$dir"*.cpp >/dev/null 2>&1 || continue
-    g++ -shared -fPIC -O2 -std=c++17 -pthread -o "$here/out/lib$name.so" "$dir"*.cpp
-    cp "$here/out/lib$name.so" "$here/out/$name.dll"
+cd "$(dirname "$0")"
+mkdir -p out
+for dir in */; do
+  name=${dir%/}
+  sources=("$name"/*.cpp)
+  [ "$name" != out ] && [ -e "${sources[0]}" ] || continue
+  g++ -shared -fPIC -O2 -std=c++17 -pthread -o "out/lib$name.so" "${sources[@]}"
+  cp "out/lib$name.so" "out/lib$name.dll.so"
 done

@@ -208,47 +208,18 @@ namespace Belsarel.VI.Core.Imaging.Keyence
                 if (buffer == null)
                     return null;
 
-                // Depth is read again before each frame so the bitmap format follows the current
+                // Depth is read again before each frame so the image format follows the current
                 // camera setting.
                 ImageSnapReadyAnalysis();
-                Bitmap mapImageSrc = null;
-                BitmapData dataSrc = null;
-                // _bits is bytes per pixel: 1 gives 8bpp indexed, 3 gives 24bpp, and any other
-                // value gives 32bpp ARGB.
-                if (_bits == 1)
-                {
-                    mapImageSrc = new Bitmap(_width, _height, PixelFormat.Format8bppIndexed);
-                    var palette = mapImageSrc.Palette;
-                    // Value i maps to gray (i, i, i), so the indexed bitmap shows raw intensities.
-                    for (var i = 0; i < 256; i++)
-                    {
-                        palette.Entries[i] = Color.FromArgb(i, i, i);
-                    }
-                    // The Palette getter returns a copy, so the edited palette has to be assigned
-                    // back or the bitmap keeps its default colours.
-                    mapImageSrc.Palette = palette;
-                    dataSrc = mapImageSrc.LockBits(new Rectangle(0, 0, mapImageSrc.Width, mapImageSrc.Height), ImageLockMode.ReadWrite, mapImageSrc.PixelFormat);
-                }
-                else if (_bits == 3)
-                {
-                    mapImageSrc = new Bitmap(_width, _height, PixelFormat.Format24bppRgb);
-                    dataSrc = mapImageSrc.LockBits(new Rectangle(0, 0, mapImageSrc.Width, mapImageSrc.Height), ImageLockMode.ReadWrite, mapImageSrc.PixelFormat);
-                }
-                else
-                {
-                    mapImageSrc = new Bitmap(_width, _height, PixelFormat.Format32bppArgb);
-                    dataSrc = mapImageSrc.LockBits(new Rectangle(0, 0, mapImageSrc.Width, mapImageSrc.Height), ImageLockMode.ReadWrite, mapImageSrc.PixelFormat);
-                }
+                // _bits is bytes per pixel: 1 gives a gray image, 3 a BGR and 4 a BGRA image.
+                var image = new OpenCvImage(_width, _height, _bits);
 
-                // The copy is one block, so rows line up only when the bitmap stride equals width
-                // times bytes per pixel. GDI+ pads stride to a multiple of 4, so width 1001 at 3
-                // bytes gives stride 3004, not 3003. The acquired size must also fit within stride
-                // times height.
+                // The image rows have no padding, so the frame is copied in one block. The acquired
+                // size must fit within width times height times bytes per pixel.
                 var size = buffer.getAcquiredSize();
-                NativeMemory.RtlMoveMemory(dataSrc.Scan0, buffer.getDataPointer(), size);
-                mapImageSrc.UnlockBits(dataSrc);
+                NativeMemory.RtlMoveMemory(image.Data, buffer.getDataPointer(), size);
                 buffer.free();
-                return new OpenCvImage(mapImageSrc);
+                return image;
             }
             catch (Exception e)
             {

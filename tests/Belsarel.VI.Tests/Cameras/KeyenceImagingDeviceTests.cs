@@ -18,6 +18,7 @@ public class KeyenceImagingDeviceTests
         manager.Initialize();
         var device = Assert.IsType<KeyenceImagingDevice>(Assert.Single(manager.Devices));
         ((KeyenceImagingDeviceConfig)device.Config).SetDeviceConfigFile(settings);
+        File.Delete(settings);
         device.StartCapturing();
 
         Assert.True(device.IsStartedCapturing);

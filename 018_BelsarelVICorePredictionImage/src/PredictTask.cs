@@ -526,7 +526,7 @@ public class PredictTask : ImageProcessingTask
                             SegmentationClassOutput classOutput = new()
                             {
                                 ClassName = scoreMap.Key,
-                                ScoreMap = new(rectScoreMap)
+                                ScoreMap = new ScoreMap(rectScoreMap)
                             };
                             region.Classes.Add(classOutput);
                         }

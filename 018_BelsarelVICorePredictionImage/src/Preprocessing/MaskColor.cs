@@ -8,4 +8,5 @@ public enum MaskColor
     Transpose,
     Black,
     White,
+    None,
 }

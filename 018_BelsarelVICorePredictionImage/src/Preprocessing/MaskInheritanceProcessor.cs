@@ -32,7 +32,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
             try
             {
                 var color = Masker.GetColor(MaskColor);
-                var masker = new Masker(MaskColor);
+                var masker = new Masker(MaskColor, false, 0, -1, 0);
 
                 // A mask image is required: if MaskImage is null this throws and is logged below.
                 // The returned buffer owns the clone and does not share the input's mask.

@@ -10,4 +10,5 @@ public enum ROIMethod
     Area,
     Width,
     Height,
+    NoneValue = Input,
 }

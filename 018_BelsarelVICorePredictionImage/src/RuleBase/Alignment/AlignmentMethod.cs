@@ -10,4 +10,5 @@ public enum AlignmentMethod
     ORB,
     SIFT,
     LineFitting,
+    None = Input,
 }

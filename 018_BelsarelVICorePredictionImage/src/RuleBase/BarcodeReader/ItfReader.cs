@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using Belsarel.VI.Core.Data;
 using Belsarel.VI.Core.Logging;
 using Belsarel.VI.Core.Licensing;
-using Belsarel.VI.Core.Engine.Manager;
-using Belsarel.VI.Core.Engine.Internal;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder;
 
 

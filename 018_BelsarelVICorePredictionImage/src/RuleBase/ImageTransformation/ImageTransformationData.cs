@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using Belsarel.VI.Core.Data;
 using Belsarel.VI.Core.Prediction.Image.Preprocessing;
-using Belsarel.VI.Core.Diagnosis.Time;
 using Belsarel.VI.Core.Logging;
 using System.Drawing;
 

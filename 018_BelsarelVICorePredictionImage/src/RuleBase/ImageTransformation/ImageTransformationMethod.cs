@@ -9,4 +9,5 @@ public enum ImageTransformationMethod
     KeystoneCorrection,
     Polar,
     Rotation,
+    NonUsed = Input,
 }

@@ -8,5 +8,6 @@ public enum LuminanceClassificationMethod
     Input,
     Grayscale,
     RGB,
-    HSV
+    HSV,
+    NonUsed = Input,
 }

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Belsarel.VI.Core.Data;
-using Belsarel.VI.Core.Diagnosis.Time;
 using Belsarel.VI.Core.Logging;
 
 namespace Belsarel.VI.Core.Prediction.Image.RuleBase.ScoreMapProcessing

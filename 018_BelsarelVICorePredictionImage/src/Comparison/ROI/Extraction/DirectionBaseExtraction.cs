@@ -1,4 +1,3 @@
-using Belsarel.VI.Core.Prediction.Image.Comparison.Bounding;
 using System;
 using System.Collections.Generic;
 using System.Linq;

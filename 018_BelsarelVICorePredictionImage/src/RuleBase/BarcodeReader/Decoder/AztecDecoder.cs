@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 内部Reader。
         /// </summary>
-        private readonly AztecReader _reader;
+        private readonly ZXing.Aztec.AztecReader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public AztecDecoder()
         {
-            _reader = new AztecReader();
+            _reader = new ZXing.Aztec.AztecReader();
         }
 
 

@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 内部Reader。
         /// </summary>
-        private readonly CodaBarReader _reader;
+        private readonly ZXing.OneD.CodaBarReader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public CodaBarDecoder()
         {
-            _reader = new CodaBarReader();
+            _reader = new ZXing.OneD.CodaBarReader();
         }
 
 

@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 内部Reader。
         /// </summary>
-        private readonly Code128Reader _reader;
+        private readonly ZXing.OneD.Code128Reader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public Code128Decoder()
         {
-            _reader = new Code128Reader();
+            _reader = new ZXing.OneD.Code128Reader();
         }
 
 

@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 内部Reader。
         /// </summary>
-        private readonly Code39Reader _reader;
+        private readonly ZXing.OneD.Code39Reader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public Code39Decoder()
         {
-            _reader = new Code39Reader();
+            _reader = new ZXing.OneD.Code39Reader();
         }
 
 

@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 読み取り機構内部。
         /// </summary>
-        private readonly Code93Reader _reader;
+        private readonly ZXing.OneD.Code93Reader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public Code93Decoder()
         {
-            _reader = new Code93Reader();
+            _reader = new ZXing.OneD.Code93Reader();
         }
 
 

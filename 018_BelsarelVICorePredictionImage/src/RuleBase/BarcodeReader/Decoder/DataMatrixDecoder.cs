@@ -13,7 +13,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// <summary>
         /// 内部Reader。
         /// </summary>
-        private readonly DataMatrixReader _reader;
+        private readonly ZXing.Datamatrix.DataMatrixReader _reader;
 
 
 
@@ -22,7 +22,7 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader.Decoder
         /// </summary>
         public DataMatrixDecoder()
         {
-            _reader = new DataMatrixReader();
+            _reader = new ZXing.Datamatrix.DataMatrixReader();
         }
 
 

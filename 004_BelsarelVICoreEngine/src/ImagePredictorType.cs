@@ -9,5 +9,6 @@ namespace Belsarel.VI.Core.Engine
         Segmentation,
         Detection,
         TextDetection,
+        AnomalyDetector,
     }
 }

@@ -339,7 +339,7 @@ namespace Belsarel.VI.Core.Engine
                 string profileId = Profiler.GenerateID(Properties.Resources.Profile_ConvertInput);
                 Profiler.Start(profileId);
 
-                using ImageBatchHandle input = new(images);
+                using ImageBuffer input = new(images);
 
                 // 计时结束。
                 Profiler.End(profileId);
@@ -358,10 +358,10 @@ namespace Belsarel.VI.Core.Engine
 
                     nativeOutput = NativeSegmenterApi.ImageSegmenter_Predict(
                         this.NativeSegmenter,
-                        input.NativeInput,
-                        input.ElemSize,
-                        input.Rows,
-                        input.Cols,
+                        input.DataPointer,
+                        input.BitDepth / 8,
+                        input.Height,
+                        input.Width,
                         input.Channels,
                         images.Count);
 
@@ -389,9 +389,9 @@ namespace Belsarel.VI.Core.Engine
                             IImage tmp = null;
                             try
                             {
-                                scoreMap = new OpenCvImage(scoreMapData, 1, input.ElemSize, input.Rows, input.Channels);
+                                scoreMap = new OpenCvImage(scoreMapData, 1, input.Width, input.Height, input.BitDepth);
                                 // 计算图像。
-                                tmp = input.ComputeScoreMap(scoreMap);
+                                tmp = input.CropImage(scoreMap);
                                 if (tmp != null)
                                 {
                                     // 替换计算出的新图像。

@@ -38,7 +38,7 @@ public class LibTorchImageClassifier : ImageClassifier
     /// Peak stats are reset before the baseline is read. The returned function reports the growth
     /// of the peak since that moment on this Device, not on the device given to Load.
     /// </summary>
-    public override Func<(string Device, double UsedMemory)> ProfileGpuMemoryUsage()
+    public override Func<(string, double)> ProfileGpuMemoryUsage()
     {
         CudaUtils.ResetPeakMemoryStats(Device);
         var start = CudaUtils.MaxMemoryAllocated(Device);

@@ -51,7 +51,7 @@ public class LibTorchImageSegmenter : ImageSegmenter
         }
     }
 
-    public override Func<(string Device, double UsedMemory)> ProfileGpuMemoryUsage()
+    public override Func<(string, double)> ProfileGpuMemoryUsage()
     {
         // Resets the peak first so the returned delta covers only the work done after this call.
         CudaUtils.ResetPeakMemoryStats(Device);

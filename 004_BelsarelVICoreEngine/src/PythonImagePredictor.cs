@@ -164,7 +164,7 @@ namespace Belsarel.VI.Core.Engine
             return null;
         }
 
-        public override Func<(string resource, double usage)> ProfileGpuMemoryUsage()
+        public override Func<(string, double)> ProfileGpuMemoryUsage()
         {
             // VRAM usage is queried at once on a worker thread. The returned function blocks on
             // the result and pairs it with Device.

@@ -1,0 +1,13 @@
+namespace Belsarel.VI.Core.Engine
+{
+    /// <summary>
+    /// 设备类型。
+    /// </summary>
+    public enum DeviceType
+    {
+        CPU,
+        GPU,
+        iGPU,
+        MYRIAD,
+    }
+}

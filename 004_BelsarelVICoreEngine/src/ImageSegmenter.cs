@@ -389,7 +389,7 @@ namespace Belsarel.VI.Core.Engine
                             IImage tmp = null;
                             try
                             {
-                                scoreMap = new OpenCvImage(scoreMapData, 1, input.Width, input.Height, input.BitDepth);
+                                scoreMap = new OpenCvImage(scoreMapData, 1, input.Height, input.Width, input.BitDepth);
                                 // 计算图像。
                                 tmp = input.CropImage(scoreMap);
                                 if (tmp != null)

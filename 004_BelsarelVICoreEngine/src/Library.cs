@@ -76,7 +76,7 @@ internal static class NativeLogging
     /// </summary>
     private static LogCallback logHandler = (level, message) =>
     {
-        LogManager.Logger.Log(new LogEntry(level, message));
+        LogManager.Logger.Log(new LogEntry(level switch { LogLevel.Error => Belsarel.VI.Core.Logging.LogLevel.Error, LogLevel.Information => Belsarel.VI.Core.Logging.LogLevel.Information, _ => Belsarel.VI.Core.Logging.LogLevel.Debug }, message));
     };
 
     public static void RegisterNativeLogger()

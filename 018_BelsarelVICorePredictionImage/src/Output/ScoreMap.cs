@@ -105,7 +105,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Output
                 // OpenCvImage that is returned.
                 fixed (byte* p = InnerRawImageBytes)
                 {
-                    return new OpenCvImage((IntPtr)p, InnerRawImageChannelNum, InnerRawImageWidth, InnerRawImageHeight, InnerRawImageChannelDepth);
+                    return new OpenCvImage((IntPtr)p, InnerRawImageChannelNum, InnerRawImageHeight, InnerRawImageWidth, InnerRawImageChannelDepth);
                 }
             }
 

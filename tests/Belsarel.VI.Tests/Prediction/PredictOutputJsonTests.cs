@@ -37,6 +37,7 @@ public class PredictOutputJsonTests
                 var loadedClass = Assert.Single(Assert.Single(loadedSegmentation.Regions).Classes);
                 Assert.Equal("defect", loadedClass.ClassName);
                 using var loadedMap = loadedClass.ScoreMap.CreateImage();
+                Assert.Equal((60, 40), (loadedMap.Width, loadedMap.Height));
                 Assert.Equal(scoreMapImage.ToDataBytes(), loadedMap.ToDataBytes());
 
                 var loadedClassification = Assert.IsType<ClassificationTaskOutput>(loaded.TaskOutputs[1]);

@@ -23,7 +23,7 @@ namespace Belsarel.VI.Core.Licensing
         /// <summary>
         /// ライセンスファイルを読み込む。署名を検証できないため、どのファイルも有効なライセンスとしては読み込まれない。
         /// </summary>
-        public static void LoadFile(string folderPath, string licenseInfoFileName, string licenseFileName, bool createIfNotExist = true)
+        public static void LoadFile(string folderPath, string licenseInfoFileName, string licenseFileName, bool isOnline = true)
         {
             _LicenseFilePath = folderPath == null || licenseFileName == null ? null : Path.Combine(folderPath, licenseFileName);
         }

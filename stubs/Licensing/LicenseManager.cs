@@ -37,6 +37,14 @@ namespace Belsarel.VI.Core.Licensing
         }
 
         /// <summary>
+        /// ライセンスキーをライセンスサーバーに登録する。サーバーが無いため常に失敗する。
+        /// </summary>
+        public static Task Register(string licenseKey)
+        {
+            return Task.FromException(new InvalidOperationException($"The licence server cannot be reached; the licence key '{licenseKey}' was not registered for {ModuleSKU}."));
+        }
+
+        /// <summary>
         /// 読み込んだライセンスを検証する。有効なライセンスは無いため、読み込みを止める状態を返す。
         /// </summary>
         public static FileStatuses Validate()

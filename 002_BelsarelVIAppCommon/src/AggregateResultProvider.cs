@@ -627,15 +627,15 @@ namespace Belsarel.VI.App.Common
                             // 集約した分類推論結果の取得
                             var results = AggregateClassificationResult.GetAggregateAggregateClassificationResults(annoData, preData);
 
-                            // Each predicted region becomes one row, so an image without predicted
-                            // regions produces no row.
-                            foreach (var result in results)
+                            // Each predicted region becomes one row, so an image without prediction
+                            // data or predicted regions produces no row.
+                            foreach (var result in results ?? [])
                             {
                                 // PredictionClassScore.ToString() follows the current culture, so
                                 // the decimal mark can differ between machines. A null
-                                // AnnotationClassName becomes an empty field.
+                                // AnnotationClassName or annotation becomes an empty field.
                                 string resultStr = data.FileName + CommonConstants.MergeResultClassificationFileSeparator + result.ROI.ToStringRegion() + CommonConstants.MergeResultClassificationFileSeparator +
-                                annoData.IsTrain.ToString() + CommonConstants.MergeResultClassificationFileSeparator + result.MyJudgmentType.ToString() + CommonConstants.MergeResultClassificationFileSeparator +
+                                annoData?.IsTrain.ToString() + CommonConstants.MergeResultClassificationFileSeparator + result.MyJudgmentType.ToString() + CommonConstants.MergeResultClassificationFileSeparator +
                                 result.AnnotationClassName + CommonConstants.MergeResultClassificationFileSeparator + result.PredictionClassName + CommonConstants.MergeResultClassificationFileSeparator +
                                 result.PredictionClassScore.ToString() + CommonConstants.MergeResultClassificationFileSeparator + data.Comment;
 

@@ -14,6 +14,7 @@ using Belsarel.VI.Core.Prediction.Image.Inspection;
 using Belsarel.VI.Core.Prediction.Image.Preprocessing;
 using Belsarel.VI.Core.Prediction.Image.RuleBase;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.Alignment;
+using Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.ImageProcessing;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.ImageTransformation;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.LuminanceClassification;
@@ -62,6 +63,7 @@ namespace Belsarel.VI.App.Common;
 [KnownType(typeof(AlignmentDataList))]
 [KnownType(typeof(LuminanceClassificationDataList))]
 [KnownType(typeof(ImageTransformationDataList))]
+[KnownType(typeof(BarcodeReaderDataList))]
 [KnownType(typeof(RuleBaseParameterList))]
 [KnownType(typeof(ImageProcessingParameterList))]
 [KnownType(typeof(ScoreMapProcessingParameterList))]
@@ -699,6 +701,12 @@ public class TaskData
                         break;
                     case LuminanceClassificationDataList luminanceClassificationDataList:
                         RuleBaseParameterList = LuminanceClassificationParameterList.DataToParameter(luminanceClassificationDataList);
+                        break;
+                    case ImageTransformationDataList imageTransformationDataList:
+                        RuleBaseParameterList = ImageTransformationParameterList.DataToParameter(imageTransformationDataList);
+                        break;
+                    case BarcodeReaderDataList barcodeReaderDataList:
+                        RuleBaseParameterList = BarcodeReaderParameterList.DataToParameter(barcodeReaderDataList);
                         break;
                 }
             }

@@ -40,7 +40,9 @@ namespace Belsarel.VI.App.Common
         /// <summary>バーコード読み取り</summary>
         BarcodeReader,
         /// <summary>ROI比較処理</summary>
-        ROIComparison
+        ROIComparison,
+        /// <summary>画像出力</summary>
+        OutputImage
     }
 }
 

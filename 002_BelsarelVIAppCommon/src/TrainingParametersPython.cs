@@ -343,7 +343,7 @@ namespace Belsarel.VI.App.Common
             // Creates the target folder first so the write can proceed; a path with no directory
             // part makes GetDirectoryName return null and this call throw.
             Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-            Core.Serialization.AtomicJsonSerializer.Serialize(this, filePath);
+            AtomicJsonSerializer.Serialize(this, filePath);
         }
     }
 }

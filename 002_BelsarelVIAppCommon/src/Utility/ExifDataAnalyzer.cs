@@ -11,9 +11,9 @@ namespace Belsarel.VI.App.Common.Utility
     {
       switch (orientation)
       {
-        case ExifOrientation.MirrorHorizontalTheRotate270:
+        case ExifOrientation.Rotate90FlipX:
         case ExifOrientation.Rotate90:
-        case ExifOrientation.MirrorHorizontalTheRotate90:
+        case ExifOrientation.Rotate270FlipX:
         case ExifOrientation.Rotate270:
           return true;
       }

@@ -12,6 +12,6 @@ namespace Belsarel.VI.App.Common.Comparison.ROI
         /// <summary>
         /// Starts with no region method selected and a zero value.
         /// </summary>
-        public InputROIParameter() : base(ROIMethod.None, 0) { }
+        public InputROIParameter() : base(ROIMethod.Input, 0) { }
     }
 }

@@ -98,11 +98,11 @@ public class ROIParameterList : ComparisonParameterList
 		{
 			switch (parameter)
 			{
-				// Input rules get no comparison and ROIMethod.None; the null comparison is what
+				// Input rules get no comparison and ROIMethod.Input; the null comparison is what
 				// DataToParameter reads back as an input rule.
 				case InputROIParameter inputROIParameter:
 					{
-						var comparisonData = new ROIComparisonData(ROIMethod.None, null, inputROIParameter.Number);
+						var comparisonData = new ROIComparisonData(ROIMethod.Input, null, inputROIParameter.Number);
 
 						comparisonDataList.Add(comparisonData);
 

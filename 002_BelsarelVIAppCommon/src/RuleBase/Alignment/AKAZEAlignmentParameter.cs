@@ -219,7 +219,7 @@ public class AKAZEAlignmentParameter :
     /// <param name="number">番号</param>
     /// <exception cref="ArgumentOutOfRangeException"></exception>
     public AKAZEAlignmentParameter(int number) :
-        base(AlignmentMethod.Akaze, number)
+        base(AlignmentMethod.AKAZE, number)
     {
         // The fields are written directly, so no change notice is raised while the defaults are
         // being set up.
@@ -248,7 +248,7 @@ public class AKAZEAlignmentParameter :
     /// <exception cref="ArgumentNullException"></exception>
     /// <exception cref="ArgumentOutOfRangeException"></exception>
     public AKAZEAlignmentParameter(int number, AKAZEAlignmentProcessing akazeAlignmentProcessing) :
-        base(AlignmentMethod.Akaze, number)
+        base(AlignmentMethod.AKAZE, number)
     {
         // The null check comes before any field copy, so a null argument leaves no partly filled
         // object behind and raises ArgumentNullException.

@@ -301,7 +301,7 @@ namespace Belsarel.VI.App.Common.RuleBase.Alignment
             : base(AlignmentMethod.Input, 0)
         {
             // フィールドの初期化
-            _AlignmentInputType = AlignmentInputType.Default;
+            _AlignmentInputType = AlignmentInputType.Image;
         }
 
         /// <summary>
@@ -902,6 +902,7 @@ namespace Belsarel.VI.App.Common.RuleBase.Alignment
         /// <summary>
         /// コントラスト閾値（低コントラストで特徴点を除外）
         /// </summary>
+        [System.Runtime.Serialization.DataMember(Name = "contrastThreshold")]
         public double ContrastThreshold
         {
             get { return _ContrastThreshold; }
@@ -915,6 +916,7 @@ namespace Belsarel.VI.App.Common.RuleBase.Alignment
         /// <summary>
         /// 特徴点の近傍における位置に関する制限（エッジ状の不安点を除外することに使う）
         /// </summary>
+        [System.Runtime.Serialization.DataMember(Name = "edgeThreshold")]
         public double EdgeThreshold
         {
             get { return _EdgeThreshold; }
@@ -928,6 +930,7 @@ namespace Belsarel.VI.App.Common.RuleBase.Alignment
         /// <summary>
         /// デフォルトのLevel 0
         /// </summary>
+        [System.Runtime.Serialization.DataMember(Name = "sigma")]
         public double Sigma
         {
             get { return _Sigma; }

@@ -5,10 +5,10 @@ namespace Belsarel.VI.App.Common.RuleBase.BarcodeReader
     public class InputBarcodeReaderParameter : BarcodeReaderParameter
     {
         /// <summary>
-        /// Starts unconfigured with BarcodeReaderMethod.Null, leaving the method for the user to
+        /// Starts as the input step (BarcodeReaderMethod.Input), leaving the method for the user to
         /// choose.
         /// </summary>
-        public InputBarcodeReaderParameter() : base(BarcodeReaderMethod.Null, 0)
+        public InputBarcodeReaderParameter() : base(BarcodeReaderMethod.Input, 0)
         {
         }
     }

@@ -62,7 +62,7 @@ public class MaxiReaderParameter :
     /// コンストラクタ
     /// </summary>
     public MaxiReaderParameter(int number) :
-        base(BarcodeReaderMethod.MaxiCode, number)
+        base(BarcodeReaderMethod.Maxi, number)
     {
         // Constructors write the fields directly, so building an object never raises a change
         // notice.
@@ -78,7 +78,7 @@ public class MaxiReaderParameter :
     /// <param name="isFinish">処理完了したかどうか</param>
     /// <exception cref="ArgumentOutOfRangeException"></exception>
     public MaxiReaderParameter(int number, int? resizeSize, bool isFinish) :
-        base(BarcodeReaderMethod.MaxiCode, number)
+        base(BarcodeReaderMethod.Maxi, number)
     {
         // The resize value is stored as given, with no range check.
         _ResizeSize = resizeSize;

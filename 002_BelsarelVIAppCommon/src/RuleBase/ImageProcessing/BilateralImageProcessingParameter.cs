@@ -79,7 +79,7 @@ UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventA
 /// バイラテラルぼかし画像処理ルールベースパラメータクラスを生成する。
 /// </summary>
 /// <param name="number">通し番号。</param>
-public BilateralImageProcessingParameter(int number) : base(ImageProcessingMethod.BilateralFilter, number)
+public BilateralImageProcessingParameter(int number) : base(ImageProcessingMethod.Bilateral, number)
 {
 // The default diameter is 3, the smallest odd size that still has neighbours around the centre
 // pixel.
@@ -95,7 +95,7 @@ _SigmaColor = 10d;
 /// <param name="number">通し番号。</param>
 /// <param name="bilateralImageProcessing">バイラテラルぼかし画像処理。</param>
 /// <exception cref="ArgumentNullException"><paramref name="bilateralImageProcessing"/>がnullの場合。</exception>
-public BilateralImageProcessingParameter(int number, BilateralImageProcessing bilateralImageProcessing) : base(ImageProcessingMethod.BilateralFilter, number)
+public BilateralImageProcessingParameter(int number, BilateralImageProcessing bilateralImageProcessing) : base(ImageProcessingMethod.Bilateral, number)
 {
 if(bilateralImageProcessing is null){
 throw new ArgumentNullException(nameof(bilateralImageProcessing));

@@ -58,7 +58,7 @@ UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventA
 /// 明るさとコントラスト調整画像処理ルールベースパラメータクラスを生成する。
 /// </summary>
 /// <param name="number">通し番号。</param>
-public BrightnessAndContrastImageProcessingParameter(int number) : base(ImageProcessingMethod.BrightnessAndContrastAdjustment, number)
+public BrightnessAndContrastImageProcessingParameter(int number) : base(ImageProcessingMethod.BrightnessAndContrast, number)
 {
 // Brightness 0 and contrast 1 leave pixels unchanged, because each output equals contrast × input
 // + brightness, for example 1 × 128 + 0 = 128.
@@ -73,7 +73,7 @@ _Contrast = 1d;
 /// <param name="number">通し番号。</param>
 /// <param name="brightnessAndContrastImageProcessing">明るさとコントラスト調整画像処理。</param>
 /// <exception cref="ArgumentNullException"><paramref name="brightnessAndContrastImageProcessing"/>がnullの場合。</exception>
-public BrightnessAndContrastImageProcessingParameter(int number, BrightnessAndContrastImageProcessing brightnessAndContrastImageProcessing) : base(ImageProcessingMethod.BrightnessAndContrastAdjustment, number)
+public BrightnessAndContrastImageProcessingParameter(int number, BrightnessAndContrastImageProcessing brightnessAndContrastImageProcessing) : base(ImageProcessingMethod.BrightnessAndContrast, number)
 {
 if(brightnessAndContrastImageProcessing is null){
 throw new ArgumentNullException(nameof(brightnessAndContrastImageProcessing));

@@ -63,19 +63,19 @@ public class ImageProcessingParameterList : RuleBaseParameterList
 					ruleBaseDataList.Add(inputData);
 					break;
 				case GaussianImageProcessingParameter gaussianParameter:
-					ImageProcessingData gaussianData = new(ImageProcessingMethod.GaussianBlur, new GaussianImageProcessing(gaussianParameter.KernelSize, gaussianParameter.Sigma), gaussianParameter.Number);
+					ImageProcessingData gaussianData = new(ImageProcessingMethod.Gaussian, new GaussianImageProcessing(gaussianParameter.KernelSize, gaussianParameter.Sigma), gaussianParameter.Number);
 					ruleBaseDataList.Add(gaussianData);
 					break;
 				case MedianImageProcessingParameter medianParameter:
-					ImageProcessingData medianData = new(ImageProcessingMethod.MedianBlur, new MedianImageProcessing(medianParameter.KernelSize), medianParameter.Number);
+					ImageProcessingData medianData = new(ImageProcessingMethod.Median, new MedianImageProcessing(medianParameter.KernelSize), medianParameter.Number);
 					ruleBaseDataList.Add(medianData);
 					break;
 				case MeanImageProcessingParameter meanParameter:
-					ImageProcessingData meanData = new(ImageProcessingMethod.MeanBlur, new MeanImageProcessing(meanParameter.KernelSize), meanParameter.Number);
+					ImageProcessingData meanData = new(ImageProcessingMethod.Mean, new MeanImageProcessing(meanParameter.KernelSize), meanParameter.Number);
 					ruleBaseDataList.Add(meanData);
 					break;
 				case BilateralImageProcessingParameter bilateralParameter:
-					ImageProcessingData bilateralData = new(ImageProcessingMethod.BilateralBlur, new BilateralImageProcessing(bilateralParameter.D, bilateralParameter.SigmaSpace, bilateralParameter.SigmaColor), bilateralParameter.Number);
+					ImageProcessingData bilateralData = new(ImageProcessingMethod.Bilateral, new BilateralImageProcessing(bilateralParameter.D, bilateralParameter.SigmaSpace, bilateralParameter.SigmaColor), bilateralParameter.Number);
 					ruleBaseDataList.Add(bilateralData);
 					break;
 				case SharpnessImageProcessingParameter sharpnessParameter:
@@ -85,7 +85,7 @@ public class ImageProcessingParameterList : RuleBaseParameterList
 				case ContrastSmoothingImageProcessingParameter contrastSmoothingParameter:
 					// CLAHE and Prewitt (below) take no settings, so only the Number links the
 					// step to its parameter.
-					ImageProcessingData contrastSmoothingData = new(ImageProcessingMethod.CLAHE, new ContrastSmoothingImageProcessing(), contrastSmoothingParameter.Number);
+					ImageProcessingData contrastSmoothingData = new(ImageProcessingMethod.ContrastSmoothing, new ContrastSmoothingImageProcessing(), contrastSmoothingParameter.Number);
 					ruleBaseDataList.Add(contrastSmoothingData);
 					break;
 				case BinarizationImageProcessingParameter binarizationParameter:
@@ -154,7 +154,7 @@ public class ImageProcessingParameterList : RuleBaseParameterList
 				case BlobImageProcessingParameter blobParameter:
 					// Both the shared size bounds and the per-axis bounds are passed, so
 					// IsSeparatelySize can choose between them in the processing step.
-					ImageProcessingData blobData = new(ImageProcessingMethod.BlobExtraction, new BlobImageProcessing(blobParameter.IsSeparatelySize, blobParameter.MinSize, blobParameter.MaxSize, blobParameter.MinSizeX, blobParameter.MaxSizeX, blobParameter.MinSizeY, blobParameter.MaxSizeY, blobParameter.MinArea, blobParameter.MaxArea), blobParameter.Number);
+					ImageProcessingData blobData = new(ImageProcessingMethod.Blob, new BlobImageProcessing(blobParameter.IsSeparatelySize, blobParameter.MinSize, blobParameter.MaxSize, blobParameter.MinSizeX, blobParameter.MaxSizeX, blobParameter.MinSizeY, blobParameter.MaxSizeY, blobParameter.MinArea, blobParameter.MaxArea), blobParameter.Number);
 					ruleBaseDataList.Add(blobData);
 					break;
 				case FillImageProcessingParameter fillParameter:

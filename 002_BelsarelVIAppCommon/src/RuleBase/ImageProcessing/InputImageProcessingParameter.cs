@@ -8,9 +8,9 @@ namespace Belsarel.VI.App.Common.RuleBase.ImageProcessing
     public class InputImageProcessingParameter : ImageProcessingParameter
     {
         /// <summary>
-        /// Always builds with method None, so the input image goes through unprocessed.
+        /// Always builds with method Input, so the input image goes through unprocessed.
         /// </summary>
-        public InputImageProcessingParameter() : base(ImageProcessingMethod.None, 0)
+        public InputImageProcessingParameter() : base(ImageProcessingMethod.Input, 0)
         {
         }
     }

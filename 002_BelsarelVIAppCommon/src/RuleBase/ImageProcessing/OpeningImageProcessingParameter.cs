@@ -109,7 +109,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ImageProcessing
         /// </summary>
         /// <param name="number">前の画像までの順序番号</param>
         public OpeningImageProcessingParameter(int number)
-        : base(Core.Prediction.Image.RuleBase.ImageProcessing.ImageProcessingMethod.Open, number)
+        : base(Core.Prediction.Image.RuleBase.ImageProcessing.ImageProcessingMethod.Opening, number)
         {
             // Defaults: a 3 by 3 cross with one shared size. The X and Y sizes start equal to the
             // single size, so turning on separate kernels gives the same shape until they are
@@ -128,7 +128,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ImageProcessing
         /// <param name="openingImageProcessing">オープニングによる画像処理</param>
         /// <exception cref="ArgumentNullException"><paramref name="openingImageProcessing"/>が、Null参照です。</exception>
         public OpeningImageProcessingParameter(int number, Core.Prediction.Image.RuleBase.ImageProcessing.OpeningImageProcessing openingImageProcessing)
-        : base(Core.Prediction.Image.RuleBase.ImageProcessing.ImageProcessingMethod.Open, number)
+        : base(Core.Prediction.Image.RuleBase.ImageProcessing.ImageProcessingMethod.Opening, number)
         {
             // Checked first, so a null step throws before any field is read.
             if (openingImageProcessing == null)  throw new ArgumentNullException("openingImageProcessing");

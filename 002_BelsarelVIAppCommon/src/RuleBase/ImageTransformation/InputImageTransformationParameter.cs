@@ -7,9 +7,9 @@ using System.Runtime.Serialization;
 [DataContract]
 public class InputImageTransformationParameter : ImageTransformationParameter {
     /// <summary>
-    /// Input stage marks the untransformed image, so its method is Unknown.
+    /// Input stage marks the untransformed image, so its method is Input.
     /// </summary>
     public InputImageTransformationParameter() : base(
-        Core.Prediction.Image.RuleBase.ImageTransformation.ImageTransformationMethod.Unknown, 0) {
+        Core.Prediction.Image.RuleBase.ImageTransformation.ImageTransformationMethod.Input, 0) {
     }
 }

@@ -133,7 +133,7 @@ UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventA
 /// <param name="number">通し番号。</param>
 public KeystoneCorrectionImageTransformationParameter(int number) : base(ImageTransformationMethod.KeystoneCorrection, number)
 {
-_KeystoneCorrectionInputType = KeystoneCorrectionInputType.Direct;
+_KeystoneCorrectionInputType = KeystoneCorrectionInputType.Points;
 // This starts with an empty point list, so Points is never null after construction.
 _Points = new List<PointD>();
 // The default threshold is 0.5, the same default as the binarization parameter.

@@ -105,7 +105,7 @@ UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventA
 /// <param name="number">通し番号。</param>
 public PolarImageTransformationParameter(int number) : base(ImageTransformationMethod.Polar, number)
 {
-_PolarInputType = PolarInputType.Custom;
+_PolarInputType = PolarInputType.Manual;
 // The center point starts as null. It is only used when the input type is Custom, which is also
 // the default, so it must be set before use.
 _CenterPoint = null;

@@ -8,11 +8,11 @@ public class InputLuminanceClassificationParameter
     : LuminanceClassificationParameter
 {
     /// <summary>
-    /// Defaults are DirectAverage and 0, but DataContract deserialization never runs this
+    /// Defaults are Input and 0, but DataContract deserialization never runs this
     /// constructor.
     /// </summary>
     public InputLuminanceClassificationParameter()
-        : base(global::Belsarel.VI.Core.Prediction.Image.RuleBase.LuminanceClassification.LuminanceClassificationMethod.DirectAverage, 0)
+        : base(global::Belsarel.VI.Core.Prediction.Image.RuleBase.LuminanceClassification.LuminanceClassificationMethod.Input, 0)
     {
     }
 }

@@ -37,9 +37,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
             foreach(var ruleBaseParameter in this.RuleBaseParameters) {
                 LuminanceClassificationData luminanceClassificationData;
                 if(ruleBaseParameter is InputLuminanceClassificationParameter inputLuminanceClassificationParameter) {
-                    // The input step carries no classification. It is stored with method Unknown
+                    // The input step carries no classification. It is stored with method Input
                     // and null data, keeping only its number.
-                    luminanceClassificationData = new LuminanceClassificationData(LuminanceClassificationMethod.Unknown, null, inputLuminanceClassificationParameter.Number);
+                    luminanceClassificationData = new LuminanceClassificationData(LuminanceClassificationMethod.Input, null, inputLuminanceClassificationParameter.Number);
                     ruleBaseDataList.Add(luminanceClassificationData);
                 }
                 else if(ruleBaseParameter is GrayscaleLuminanceClassificationParameter grayscaleLuminanceClassificationParameter) {

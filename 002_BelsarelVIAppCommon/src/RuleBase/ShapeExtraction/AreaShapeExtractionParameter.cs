@@ -84,7 +84,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// </summary>
         /// <param name="number">番号</param>
         public AreaShapeExtractionParameter(int number)
-            : base(ShapeExtractionMethod.AreaShapeExtraction, number)
+            : base(ShapeExtractionMethod.Area, number)
         {
             // Defaults go straight into the fields, so no change event is raised while
             // constructing.
@@ -100,7 +100,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// <param name="number">番号</param>
         /// <param name="areaShapeExtraction">面積による形状抽出条件</param>
         public AreaShapeExtractionParameter(int number, AreaShapeExtraction areaShapeExtraction)
-            : base(ShapeExtractionMethod.AreaShapeExtraction, number)
+            : base(ShapeExtractionMethod.Area, number)
         {
             // A null condition throws before any field is copied, so no half-filled object is
             // produced.

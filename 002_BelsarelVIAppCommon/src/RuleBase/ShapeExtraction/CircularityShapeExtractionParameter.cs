@@ -65,7 +65,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// </summary>
         /// <param name="number">番号</param>
         public CircularityShapeExtractionParameter(int number)
-            : base(ShapeExtractionMethod.CircularityShapeExtraction, number)
+            : base(ShapeExtractionMethod.Circularity, number)
         {
             // The default rate range is 0 to 1. The fields are set directly, so constructing
             // raises no event.
@@ -80,7 +80,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// <param name="number">番号</param>
         /// <param name="circularityShapeExtraction">真円度による形状抽出条件</param>
         public CircularityShapeExtractionParameter(int number, CircularityShapeExtraction circularityShapeExtraction)
-            : base(ShapeExtractionMethod.CircularityShapeExtraction, number)
+            : base(ShapeExtractionMethod.Circularity, number)
         {
             // A null condition throws before any field is copied.
             if(circularityShapeExtraction == null)

@@ -65,7 +65,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// </summary>
         /// <param name="number">番号</param>
         public ContourLengthShapeExtractionParameter(int number)
-            : base(ShapeExtractionMethod.ContourLengthShapeExtraction, number)
+            : base(ShapeExtractionMethod.ContourLength, number)
         {
             // Defaults are written to the fields, so no event is raised during construction.
             this._MinLength = 0;
@@ -79,7 +79,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// <param name="number">番号</param>
         /// <param name="contourLengthShapeExtraction">輪郭線の長さによる形状抽出条件</param>
         public ContourLengthShapeExtractionParameter(int number, ContourLengthShapeExtraction contourLengthShapeExtraction)
-            : base(ShapeExtractionMethod.ContourLengthShapeExtraction, number)
+            : base(ShapeExtractionMethod.ContourLength, number)
         {
             // A null condition throws before any value is copied.
             if(contourLengthShapeExtraction == null)

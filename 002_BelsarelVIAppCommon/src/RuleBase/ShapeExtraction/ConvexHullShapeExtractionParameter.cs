@@ -97,7 +97,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// </summary>
         /// <param name="number">番号</param>
         public ConvexHullShapeExtractionParameter(int number)
-            : base(ShapeExtractionMethod.ConvexHullShapeExtraction, number)
+            : base(ShapeExtractionMethod.ConvexHull, number)
         {
             // All five defaults are written to the fields directly, so construction raises no
             // event.
@@ -114,7 +114,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// <param name="number">番号</param>
         /// <param name="convexHullShapeExtraction">凸包による形状抽出条件</param>
         public ConvexHullShapeExtractionParameter(int number, ConvexHullShapeExtraction convexHullShapeExtraction)
-            : base(ShapeExtractionMethod.ConvexHullShapeExtraction, number)
+            : base(ShapeExtractionMethod.ConvexHull, number)
         {
             // A null condition throws before any field is copied.
             if(convexHullShapeExtraction == null)

@@ -64,7 +64,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// </summary>
         /// <param name="number">番号</param>
         public CountShapeExtractionParameter(int number)
-            : base(ShapeExtractionMethod.CountShapeExtraction, number)
+            : base(ShapeExtractionMethod.Count, number)
         {
             // Defaults are written to the fields directly, so no event is raised while
             // constructing.
@@ -79,7 +79,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         /// <param name="number">番号</param>
         /// <param name="countShapeExtraction">個数による形状抽出条件</param>
         public CountShapeExtractionParameter(int number, CountShapeExtraction countShapeExtraction)
-            : base(ShapeExtractionMethod.CountShapeExtraction, number)
+            : base(ShapeExtractionMethod.Count, number)
         {
             // A null condition throws before any value is copied.
             if(countShapeExtraction == null)

@@ -28,7 +28,7 @@ public abstract class ShapeExtractionParameter : RuleBaseParameter
     /// <summary>
     /// コンストラクタ
     /// </summary>
-    protected ShapeExtractionParameter(ShapeExtractionMethod shapeExtractionMethod, int number) : base(RuleBaseType.ShapeExtraction, number)
+    protected ShapeExtractionParameter(ShapeExtractionMethod shapeExtractionMethod, int number) : base(RuleBaseType.ShapeExtract, number)
     {
         // The method is set once here and the rule type is always ShapeExtraction, so subclasses
         // only choose the method.

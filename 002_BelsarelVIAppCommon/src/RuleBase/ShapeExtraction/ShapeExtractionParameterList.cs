@@ -60,7 +60,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
         public ShapeExtractionParameterList(
             IReadOnlyList<ShapeExtractionParameter> shapeExtractionParameters,
             InputContourType inputContourType)
-            : base(RuleBaseType.ShapeExtraction, shapeExtractionParameters)
+            : base(RuleBaseType.ShapeExtract, shapeExtractionParameters)
         {
             // This type is stored next to the parameter list, and DataToParameter rebuilds it from
             // the data list's own InputContourType.
@@ -145,7 +145,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                     // Number is passed through unchanged on every branch so that the entry keeps
                     // the identity of the parameter it came from.
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.ArealSiteDataExtraction,
+                        ShapeExtractionMethod.Area,
                         new AreaShapeExtraction(
                                 areaShapeExtractionParameter.MinArea,
                                 areaShapeExtractionParameter.MaxArea,
@@ -158,7 +158,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (contourLengthShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CircumferentialLengthExtraction,
+                        ShapeExtractionMethod.ContourLength,
                         new ContourLengthShapeExtraction(
                                 contourLengthShapeExtractionParameter.MinLength,
                                 contourLengthShapeExtractionParameter.MaxLength,
@@ -170,7 +170,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (holesShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.HoleExtraction,
+                        ShapeExtractionMethod.Holes,
                         new HolesShapeExtraction(
                                 holesShapeExtractionParameter.MinCount,
                                 holesShapeExtractionParameter.MaxCount,
@@ -182,7 +182,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (roundnessShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculatesTheRoundness,
+                        ShapeExtractionMethod.Roundness,
                         new RoundnessShapeExtraction(
                                 roundnessShapeExtractionParameter.MinRate,
                                 roundnessShapeExtractionParameter.MaxRate,
@@ -195,7 +195,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (circularityShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateTheDegreeOfCircularity,
+                        ShapeExtractionMethod.Circularity,
                         new CircularityShapeExtraction(
                                 circularityShapeExtractionParameter.MinRate,
                                 circularityShapeExtractionParameter.MaxRate,
@@ -210,7 +210,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                     // rate range, unlike the min/max-first order of most other rules. Swapping
                     // these arguments would still compile wherever the types happen to match.
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateLinearity,
+                        ShapeExtractionMethod.Linearity,
                         new LinearityShapeExtraction(
                                 linearityShapeExtractionParameter.AllowableDistance,
                                 linearityShapeExtractionParameter.IsOutRange,
@@ -225,7 +225,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                     // The convex hull constructor takes the count range, then IsOutRange, then the
                     // length range, so two min/max pairs sit on either side of the flag.
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateConvexHull,
+                        ShapeExtractionMethod.ConvexHull,
                         new ConvexHullShapeExtraction(
                                 convexHullShapeExtractionParameter.MinCount,
                                 convexHullShapeExtractionParameter.MaxCount,
@@ -239,7 +239,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineLengthShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculatesTheLengthOfTheLine,
+                        ShapeExtractionMethod.LineLength,
                         new LineLengthShapeExtraction(
                                 lineLengthShapeExtractionParameter.MinLength,
                                 lineLengthShapeExtractionParameter.MaxLength,
@@ -253,7 +253,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                     // LineCount and IsSmoothing are passed as well as the length range. The
                     // polygon rule is the only one here whose constructor gets a smoothing flag.
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateApproximatePolygon,
+                        ShapeExtractionMethod.PolygonApproximation,
                         new PolygonApproximationShapeExtraction(
                                 polygonApproximationShapeExtractionParameter.LineCount,
                                 polygonApproximationShapeExtractionParameter.MinLength,
@@ -267,7 +267,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (farthestDistanceShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.ExtractsTheMostDistantDegree,
+                        ShapeExtractionMethod.FarthestDistance,
                         new FarthestDistanceShapeExtraction(
                                 farthestDistanceShapeExtractionParameter.MinLength,
                                 farthestDistanceShapeExtractionParameter.MaxLength,
@@ -279,7 +279,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineSlopeShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.ExtractsTheSlopeOfTheLine,
+                        ShapeExtractionMethod.LineSlope,
                         new LineSlopeShapeExtraction(
                                 lineSlopeShapeExtractionParameter.MinSlope,
                                 lineSlopeShapeExtractionParameter.MaxSlope,
@@ -291,7 +291,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (countShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.PixelSyncCounting,
+                        ShapeExtractionMethod.Count,
                         new CountShapeExtraction(
                                 countShapeExtractionParameter.MinCount,
                                 countShapeExtractionParameter.MaxCount,
@@ -303,7 +303,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (ellipseShortDiameterShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.ExtractsEllipseShortDiameter,
+                        ShapeExtractionMethod.EllipseShortDiameter,
                         new EllipseShortDiameterShapeExtraction(
                                 ellipseShortDiameterShapeExtractionParameter.MinDiameter,
                                 ellipseShortDiameterShapeExtractionParameter.MaxDiameter,
@@ -315,7 +315,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (ellipseLongDiameterShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.ExtractsEllipseLongDiameter,
+                        ShapeExtractionMethod.EllipseLongDiameter,
                         new EllipseLongDiameterShapeExtraction(
                                 ellipseLongDiameterShapeExtractionParameter.MinDiameter,
                                 ellipseLongDiameterShapeExtractionParameter.MaxDiameter,
@@ -327,7 +327,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineDensityShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateLineDensity,
+                        ShapeExtractionMethod.LineDensity,
                         new LineDensityShapeExtraction(
                                 lineDensityShapeExtractionParameter.MinDensity,
                                 lineDensityShapeExtractionParameter.MaxDensity,
@@ -339,7 +339,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineMaxWidthShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateLineMaxWidth,
+                        ShapeExtractionMethod.LineMaxWidth,
                         new LineMaxWidthShapeExtraction(
                                 lineMaxWidthShapeExtractionParameter.MinLength,
                                 lineMaxWidthShapeExtractionParameter.MaxLength,
@@ -351,7 +351,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineMinWidthShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateLineMinWidth,
+                        ShapeExtractionMethod.LineMinWidth,
                         new LineMinWidthShapeExtraction(
                                 lineMinWidthShapeExtractionParameter.MinLength,
                                 lineMinWidthShapeExtractionParameter.MaxLength,
@@ -363,7 +363,7 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                 else if (lineVarianceWidthShapeExtractionParameter != null)
                 {
                     shapeExtractionData = new ShapeExtractionData(
-                        ShapeExtractionMethod.CalculateLineVarianceWidth,
+                        ShapeExtractionMethod.LineVarianceWidth,
                         new LineVarianceWidthShapeExtraction(
                                 lineVarianceWidthShapeExtractionParameter.MinLength,
                                 lineVarianceWidthShapeExtractionParameter.MaxLength,
@@ -415,6 +415,9 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                     var ellipseShortDiameterShapeExtraction = shapeExtractionData.ShapeExtraction as EllipseShortDiameterShapeExtraction;
                     var  ellipseLongDiameterShapeExtraction = shapeExtractionData.ShapeExtraction as EllipseLongDiameterShapeExtraction;
                     var lineDensityShapeExtraction = shapeExtractionData.ShapeExtraction as LineDensityShapeExtraction;
+                    var lineMaxWidthShapeExtraction = shapeExtractionData.ShapeExtraction as LineMaxWidthShapeExtraction;
+                    var lineMinWidthShapeExtraction = shapeExtractionData.ShapeExtraction as LineMinWidthShapeExtraction;
+                    var lineVarianceWidthShapeExtraction = shapeExtractionData.ShapeExtraction as LineVarianceWidthShapeExtraction;
 
                     ShapeExtractionParameter? shapeExtractionParameter;
 
@@ -522,6 +525,18 @@ namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
                         shapeExtractionParameter = new LineDensityShapeExtractionParameter(
                             shapeExtractionData!.Number,
                             lineDensityShapeExtraction);
+                    }
+                    else if (lineMaxWidthShapeExtraction != null)
+                    {
+                        shapeExtractionParameter = new LineMaxWidthShapeExtractionParameter(shapeExtractionData!.Number, lineMaxWidthShapeExtraction);
+                    }
+                    else if (lineMinWidthShapeExtraction != null)
+                    {
+                        shapeExtractionParameter = new LineMinWidthShapeExtractionParameter(shapeExtractionData!.Number, lineMinWidthShapeExtraction);
+                    }
+                    else if (lineVarianceWidthShapeExtraction != null)
+                    {
+                        shapeExtractionParameter = new LineVarianceWidthShapeExtractionParameter(shapeExtractionData!.Number, lineVarianceWidthShapeExtraction);
                     }
                     else
                     {

@@ -124,13 +124,12 @@ public class JpegReader : IImageReader
                 else
                 {
                     var data = GetData(reader, isLittleEndian);
-                    if (data.Length != 4)
+                    if (data.Length < 2)
                     {
                         break;
                     }
-                    // GetData returns 4 bytes only for LONG values, so a SHORT orientation breaks
-                    // out and returns 1.
-                    return (int)BitConverter.ToUInt32(data, 0);
+                    // Orientation is a SHORT by the Exif spec (2 bytes); a LONG value is read too.
+                    return data.Length == 2 ? BitConverter.ToUInt16(data, 0) : (int)BitConverter.ToUInt32(data, 0);
                 }
             }
 

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Text;
 
 namespace Belsarel.VI.App.Common.Utility.Pnm;
 
@@ -84,9 +85,9 @@ public class PnmReader : IImageReader
                     courceIndex = int.Parse(sr.ReadLine() ?? "", culture);
                 }
 
-                // Any maximum value above 1 is reported as 16 bits, so 255 also yields 16; P7
-                // falls through with zero components.
-                return new ImageInformation(width, height, componentCount, courceIndex > 1 ? 16 : 8, ExifOrientation.None);
+                // A maximum value above 255 is reported as 16 bits; P7 falls through with zero
+                // components.
+                return new ImageInformation(width, height, componentCount, courceIndex > 255 ? 16 : 8, ExifOrientation.None);
             }
         }
         catch (FormatException ex)
@@ -115,18 +116,17 @@ public class PnmReader : IImageReader
 
         try
         {
-            // No seek is done first, so the header is read from the stream's current position;
-            // disposing this reader also disposes the stream.
-            using (var sr = new StreamReader(reader.BaseStream))
+            // No seek is done first, so the header is read from the stream's current position,
+            // byte by byte so that Position ends right after the header lines.
             {
-                var line = sr.ReadLine()!;
+                var line = ReadLine(reader.BaseStream)!;
                 if (!IsPNM(line))
                 {
                     return false;
                 }
 
                 string dimension;
-                while ((dimension = sr.ReadLine()!).StartsWith('#'))
+                while ((dimension = ReadLine(reader.BaseStream)!).StartsWith('#'))
                 {
                     // Skip comment line.
                 }
@@ -143,34 +143,34 @@ public class PnmReader : IImageReader
 
                 // P7 keeps int.MaxValue, so the length check below fails for it.
                 var expect = int.MaxValue;
-                if (line == "P1" || line == "P4")
+                if (line == "P1" || line == "P2")
                 {
-                    // P1 and P4 are checked by the whitespace count on the last line rather than
-                    // by remaining length.
+                    // The text formats P1 and P2 are checked by the whitespace count on the last
+                    // line rather than by remaining length.
                     return CheckEnd(reader, width);
                 }
-                else if (line == "P2")
+                else if (line == "P3")
                 {
-                    // For P2, the last line should hold width * 3 - 1 separators, e.g. width 4
+                    // For P3, the last line should hold width * 3 - 1 separators, e.g. width 4
                     // gives 12, which matches 11 spaces.
                     return CheckEnd(reader, width * 3);
                 }
-                else if (line == "P5")
+                else if (line == "P4")
                 {
                     // For example 640 x 480 expects at least 38400 bytes left after the header.
                     expect = height * width / 8;
                 }
-                else if (line == "P6")
+                else if (line == "P5")
                 {
                     expect = height * width;
                 }
-                else if (line == "P3")
+                else if (line == "P6")
                 {
                     expect = height * width * 3;
                 }
 
-                // StreamReader buffers ahead, so Position is past the header text; the result
-                // compares against what remains after that buffered read.
+                // Position is right after the dimension line, so the result compares against
+                // the bytes that remain after it.
                 return reader.BaseStream.Length - reader.BaseStream.Position >= expect;
             }
         }
@@ -180,6 +180,20 @@ public class PnmReader : IImageReader
             // propagating.
             return false;
         }
+    }
+
+    /// <summary>
+    /// Reads one header line byte by byte (without buffering ahead); null at the end of the stream.
+    /// </summary>
+    private static string? ReadLine(Stream stream)
+    {
+        var line = new StringBuilder();
+        int c;
+        while ((c = stream.ReadByte()) >= 0 && c != '\n')
+        {
+            line.Append((char)c);
+        }
+        return c < 0 && line.Length == 0 ? null : line.ToString().TrimEnd('\r');
     }
 
     /// <summary>

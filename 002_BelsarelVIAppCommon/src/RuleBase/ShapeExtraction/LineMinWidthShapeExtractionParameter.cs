@@ -1,0 +1,81 @@
+using Belsarel.VI.Core.Prediction.Image.RuleBase.ShapeExtraction;
+using System.Runtime.Serialization;
+
+namespace Belsarel.VI.App.Common.RuleBase.ShapeExtraction
+{
+    /// <summary>
+    /// 線の最小幅による形状抽出クラス
+    /// </summary>
+    [DataContract]
+    [Serializable]
+    public class LineMinWidthShapeExtractionParameter : ShapeExtractionParameter
+    {
+        private double _MinLength;
+        private double _MaxLength;
+        private bool _IsOutRange;
+
+        /// <summary>最小幅</summary>
+        [DataMember(Name = "minLength")]
+        public double MinLength
+        {
+            get => _MinLength;
+            set
+            {
+                _MinLength = value;
+                UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
+            }
+        }
+
+        /// <summary>最大幅</summary>
+        [DataMember(Name = "maxLength")]
+        public double MaxLength
+        {
+            get => _MaxLength;
+            set
+            {
+                _MaxLength = value;
+                UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
+            }
+        }
+
+        /// <summary>除外フラグ</summary>
+        [DataMember(Name = "isOutRange")]
+        public bool IsOutRange
+        {
+            get => _IsOutRange;
+            set
+            {
+                _IsOutRange = value;
+                UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
+            }
+        }
+
+        /// <summary>
+        /// 線の最小幅による形状抽出クラスのコンストラクタ
+        /// </summary>
+        /// <param name="number">番号</param>
+        public LineMinWidthShapeExtractionParameter(int number)
+            : base(ShapeExtractionMethod.LineMinWidth, number)
+        {
+            this._MinLength = 0;
+            this._MaxLength = int.MinValue;
+            this._IsOutRange = false;
+        }
+
+        /// <summary>
+        /// 線の最小幅による形状抽出クラスのコンストラクタ
+        /// </summary>
+        /// <param name="number">番号</param>
+        /// <param name="lineMinWidthShapeExtraction">形状抽出条件</param>
+        public LineMinWidthShapeExtractionParameter(int number, LineMinWidthShapeExtraction lineMinWidthShapeExtraction)
+            : base(ShapeExtractionMethod.LineMinWidth, number)
+        {
+            if (lineMinWidthShapeExtraction == null)
+                throw new ArgumentNullException(nameof(lineMinWidthShapeExtraction));
+
+            this._MinLength = lineMinWidthShapeExtraction.MinLength;
+            this._MaxLength = lineMinWidthShapeExtraction.MaxLength;
+            this._IsOutRange = lineMinWidthShapeExtraction.IsOutRange;
+        }
+    }
+}

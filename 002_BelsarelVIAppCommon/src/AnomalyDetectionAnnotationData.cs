@@ -1,3 +1,5 @@
+using Belsarel.VI.Core.Data;
+
 namespace Belsarel.VI.App.Common
 {
     /// <summary>

@@ -22,7 +22,7 @@ namespace Belsarel.VI.App.Common.Utility
         case PixelFormat.Format32bppRgb:
         case PixelFormat.Format32bppArgb:
         case PixelFormat.Format32bppPArgb:
-        case PixelFormat.Format32bppCmyk:
+        case (PixelFormat)0x200F: // Format32bppCmyk, which System.Drawing.Common does not name
         case PixelFormat.Format64bppArgb:
         case PixelFormat.Format64bppPArgb:
           return 4;

@@ -34,7 +34,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
       try
       {
         // If the variable is unset, Split throws and the catch below logs it, so no path is added.
-        var directories = Environment.GetEnvironmentVariable("Environment Path").Split(';');
+        var directories = Environment.GetEnvironmentVariable("PATH").Split(';');
 
         foreach (var directory in directories)
         {
@@ -77,11 +77,11 @@ namespace Belsarel.VI.Core.Imaging.Basler
 
       // Native initialization may change this variable, so it is read before and after, and both
       // values are merged.
-      var oldEnvironmentPath = Environment.GetEnvironmentVariable("Environment Path");
+      var oldEnvironmentPath = Environment.GetEnvironmentVariable("PATH");
 
       DeviceManagerNative.DeviceManager_Initialize(m_NativeDevice);
 
-      var newEnvironmentPath = Environment.GetEnvironmentVariable("Environment Path");
+      var newEnvironmentPath = Environment.GetEnvironmentVariable("PATH");
 
       DeviceEnvironment.MergeEnvironmentPath(oldEnvironmentPath, newEnvironmentPath);
 

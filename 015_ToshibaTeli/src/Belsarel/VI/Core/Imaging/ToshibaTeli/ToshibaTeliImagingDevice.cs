@@ -103,8 +103,8 @@ namespace Belsarel.VI.Core.Imaging.ToshibaTeli
                 var image = new OpenCvImage(
                     buffer,
                     channelCount: isColor ? 3 : 1,
-                    height: (int)width,
-                    width: (int)height,
+                    height: (int)height,
+                    width: (int)width,
                     imageDepth: 8);
 
                 return image;

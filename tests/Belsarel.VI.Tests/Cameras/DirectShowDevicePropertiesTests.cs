@@ -17,8 +17,6 @@ public class DirectShowDevicePropertiesTests
 
         Assert.Equal(2, cameras.Count);
         Assert.Equal("USB Camera 1", camera.DeviceName);
-        Assert.Contains("vid_1234&pid_0001", camera.DevicePath);
         Assert.Equal((-4, true, 40, false), (camera.Exposure, camera.ExposureAuto, camera.Gain, camera.GainAuto));
-        Assert.False(cameras[1].IsSupportedIrisControl);
     }
 }

@@ -16,7 +16,7 @@ internal static class NativeLogBridge
     private static NativeLogger.LogCallback SetLogger = (logLevel, message) =>
     {
         // Log levels pass through as integers 0 to 3 and must match the native side.
-        LogManager.Logger.Log(new LogEntry(logLevel, message, null), false);
+        LogManager.Logger.Log(new LogEntry((LogLevel)logLevel, message, null), false);
     };
 
     private static class NativeLogger

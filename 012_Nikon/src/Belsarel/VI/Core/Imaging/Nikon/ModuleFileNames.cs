@@ -35,7 +35,9 @@ namespace Belsarel.VI.Core.Imaging.Nikon
                 { ModelType.D810, "DeviceSourceNikonD810.dll" },
                 { ModelType.D800, "DeviceSourceNikonD800_D800E.dll" },
                 { ModelType.D850, "DeviceSourceNikonD850.dll" },
-                { ModelType.D5600, "DeviceSourceNikonD5600.dll" }
+                { ModelType.D5600, "DeviceSourceNikonD5600.dll" },
+                { ModelType.D500, "DeviceSourceNikonD500.dll" },
+                { ModelType.D6, "DeviceSourceNikonD6.dll" }
             };
 
 

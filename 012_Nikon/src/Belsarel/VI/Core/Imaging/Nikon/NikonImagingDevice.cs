@@ -115,10 +115,9 @@ namespace Belsarel.VI.Core.Imaging.Nikon
         private IntPtr _nativeSourcePtr;
 
         /// <summary>
-        /// Per-instance table, so it starts empty in every constructor and the shared-module branch
-        /// below is not reached within one instance.
+        /// Shared by all instances, so devices whose models use the same module file share its handle.
         /// </summary>
-        private Dictionary<String, NativeModuleRefCounter> _nativeModuleRefCounters;
+        private static Dictionary<String, NativeModuleRefCounter> _nativeModuleRefCounters = new Dictionary<String, NativeModuleRefCounter>();
 
         private Boolean _isStartedCapturing;
         public override Boolean IsStartedCapturing
@@ -138,8 +137,6 @@ namespace Belsarel.VI.Core.Imaging.Nikon
 
             _nativeModulePtr = IntPtr.Zero;
             _nativeSourcePtr = IntPtr.Zero;
-
-            _nativeModuleRefCounters = new Dictionary<String, NativeModuleRefCounter>();
 
 
             try

@@ -262,12 +262,12 @@ namespace Belsarel.VI.Core.Engine
 
                     if (x < 0)
                         x = 0;
-                    else if (x + rectWidth > scoremap.Width)
+                    if (x + rectWidth > scoremap.Width)
                         rectWidth = scoremap.Width - x;
 
                     if (y < 0)
                         y = 0;
-                    else if (y + rectHeight > scoremap.Height)
+                    if (y + rectHeight > scoremap.Height)
                         rectHeight = scoremap.Height - y;
 
                     outRectangles.Add(new Rectangle(x, y, rectWidth, rectHeight));

@@ -484,7 +484,7 @@ public class PredictTask : ImageProcessingTask
                                     diffY = -region.ROI.Y;
                                 }
 
-                                int width = region.ROI.Width;
+                                int width = region.ROI.Width - diffX;
                                 if (region.ROI.Width + region.ROI.X > originalImage!.Width)
                                 {
                                     // A right overrun keeps the width up to the image edge, for
@@ -492,7 +492,7 @@ public class PredictTask : ImageProcessingTask
                                     // width 100.
                                     width = originalImage.Width - region.ROI.X;
                                 }
-                                int height = region.ROI.Height;
+                                int height = region.ROI.Height - diffY;
                                 if (region.ROI.Height + region.ROI.Y > originalImage!.Height)
                                 {
                                     height = originalImage.Height - region.ROI.Y;
@@ -829,6 +829,7 @@ public class PredictTask : ImageProcessingTask
         }
 
         DisposedValue = true;
+        base.Dispose(disposing);
     }
 
     #endregion

@@ -136,10 +136,10 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
             }
             set
             {
-                // The upper bound rejects strict Greater and Less; null is accepted and turns the
+                // The upper bound rejects Greater and GreatEqual; null is accepted and turns the
                 // upper check off.
                 if (value == ComparisonSizeLimitedOperator.Greater
-                    || value == ComparisonSizeLimitedOperator.Less)
+                    || value == ComparisonSizeLimitedOperator.GreatEqual)
                 {
                     throw new NotSupportedException();
                 }

@@ -408,7 +408,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
 			{
 				enlargeImage.PasteImage(mask, minErode, minErode);
 				enlargeImage.Morphology(MorphologyType.Erode, kernel, KernelShape.Rect, true);
-				using (IImage croppedImage = enlargeImage.Crop(minErode, minErode, imageWidth, imageHeight))
+				using (IImage croppedImage = enlargeImage.Crop(minErode, minErode, mask.Width, mask.Height))
 				{
 					mask.PasteImage(croppedImage, 0, 0);
 				}
@@ -423,7 +423,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
 			{
 				enlargeImage.PasteImage(mask, minErodeX, minErodeY);
 				enlargeImage.Morphology(MorphologyType.Erode, kernelX, kernelY, KernelShape.Rect, true);
-				using (IImage croppedImage = enlargeImage.Crop(minErodeX, minErodeY, imageWidth, imageHeight))
+				using (IImage croppedImage = enlargeImage.Crop(minErodeX, minErodeY, mask.Width, mask.Height))
 				{
 					mask.PasteImage(croppedImage, 0, 0);
 				}

@@ -31,6 +31,11 @@ public class Blob : IBlob
 
     public int Height => Rect.Height;
 
+    /// <summary>外接矩形と面積が同じブロブを等しいとする（判定条件の重複除去に使う）</summary>
+    public override bool Equals(object obj) => obj is IBlob other && other.Rect == Rect && other.Area == Area;
+
+    public override int GetHashCode() => HashCode.Combine(Rect, Area);
+
     public IImage GetBlobImage(IImage image)
     {
         if (image == null) throw new ArgumentNullException(nameof(image));

@@ -128,7 +128,7 @@ public class ScriptTask
             {
                 nameof(System),
                 $"{nameof(System)}.{nameof(System.IO)}",
-                $"{nameof(System)}.{nameof(System.Collections.Generic)}",
+                $"{nameof(System)}.{nameof(System.Collections)}.{nameof(System.Collections.Generic)}",
                 $"{nameof(System)}.{nameof(System.Linq)}",
                 type.Namespace!
             };

@@ -3,6 +3,7 @@ using Size = System.Drawing.Size;
 using Belsarel.VI.Core.Data;
 using Belsarel.VI.Core.Data.OpenCv;
 using Belsarel.VI.Core.Engine;
+using Belsarel.VI.Core.Prediction.Image;
 using Belsarel.VI.Core.Prediction.Image.Comparison.ROI;
 using Belsarel.VI.Core.Prediction.Image.Preprocessing;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.Alignment;
@@ -89,7 +90,7 @@ public class PreprocessingTests
         using var scoreMap = Draw(0, 255);
         using var leftHalf = new Mat(120, 200, MatType.CV_8UC1, Scalar.All(0));
         Cv2.Rectangle(leftHalf, new Rect(0, 0, 100, 120), Scalar.All(255), -1);
-        var maskFile = Path.GetTempFileName() + ".png";
+        var maskFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
         Cv2.ImWrite(maskFile, leftHalf);
         try
         {
@@ -108,6 +109,28 @@ public class PreprocessingTests
             Assert.Equal((corner, background, second), ((int)At(buffer.Image, 21, 31), (int)At(buffer.Image, 5, 5), (int)At(buffer.Image, 130, 60)));
             // The mask keeps (255) exactly the pixels left unpainted.
             Assert.Equal(At(buffer.Image, 5, 5) == 60 ? 255 : 0, At(buffer.MaskImage, 5, 5));
+        }
+        finally
+        {
+            File.Delete(maskFile);
+        }
+    }
+
+    [Fact]
+    public void PredictTaskReleasesItsFixedMaskWhenDisposed()
+    {
+        var maskFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+        using (var white = new Mat(20, 20, MatType.CV_8UC1, Scalar.All(255))) Cv2.ImWrite(maskFile, white);
+        try
+        {
+            var task = new PredictTask(false, null, null, false, null, null, new MaskFixedProcessor(null, false), null, maskFile, null, "predict", null);
+            var mask = Assert.IsType<MaskFixedProcessor>(task.MaskProcessor);
+            Assert.NotNull(mask.MaskFixedImage);
+
+            task.Dispose();
+
+            Assert.Null(mask.MaskFixedImage);
+            Assert.Null(task.MaskProcessor);
         }
         finally
         {

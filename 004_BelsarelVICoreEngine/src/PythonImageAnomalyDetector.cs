@@ -276,11 +276,11 @@ namespace Belsarel.VI.Core.Engine
                 splitHeight = imageSize.Height - splitSize.Height;
             }
 
-            // Integer rounding of the overlap can leave the right or bottom strip uncovered when
-            // the step does not land exactly on splitWidth or splitHeight.
-            for (var w = 0; w <= splitWidth; w += acquireWidth)
+            // The last step is clamped to splitWidth or splitHeight, so the rounded-down overlap
+            // cannot leave the right or bottom strip uncovered.
+            for (var w = 0; w <= splitWidth; w = w < splitWidth ? Math.Min(w + acquireWidth, splitWidth) : w + acquireWidth)
             {
-                for (var h = 0; h <= splitHeight; h += acquireHeight)
+                for (var h = 0; h <= splitHeight; h = h < splitHeight ? Math.Min(h + acquireHeight, splitHeight) : h + acquireHeight)
                 {
                     list.Add(new Rectangle(w, h, splitSize.Width, splitSize.Height));
                 }

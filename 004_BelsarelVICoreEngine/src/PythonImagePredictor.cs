@@ -74,7 +74,7 @@ namespace Belsarel.VI.Core.Engine
                 PythonPath = pythonPath;
                 LogManager.Logger.Information("[Load] Python Path: " + PythonPath, null, false);
 
-                ServiceScriptPath = Path.Combine(PythonPath, "VI.Service.py");
+                ServiceScriptPath = Path.Combine(PythonPath, PythonService.DefaultServiceScriptPath);
                 LogManager.Logger.Information("[Load] Service Script Path: " + ServiceScriptPath, null, false);
 
                 ServicePluginScriptPath = Path.Combine(PythonPath, "belsarel\\service\\plugins\\", Path.GetFileName(ServicePluginScriptPath));

@@ -1,15 +1,22 @@
 using System;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Belsarel.VI.Core.Data;
+using Windows.Globalization;
+using Windows.Graphics.Imaging;
+using Windows.Media.Ocr;
 
 namespace Belsarel.VI.Core.Engine;
 
 /// <summary>
-/// Text recognizer for one language, backed by the operating system's text recognition.
-/// No recognizer is present in this build, so recognition reports that it is not supported.
+/// Text recognizer for one language, backed by the operating system's text recognition (Windows.Media.Ocr).
 /// </summary>
 public class WindowsTextDetector
 {
+    private readonly OcrEngine _engine;
+
     /// <summary>
     /// Language the recognizer reads.
     /// </summary>
@@ -18,17 +25,32 @@ public class WindowsTextDetector
     public WindowsTextDetector(string languageName)
     {
         LanguageName = languageName ?? throw new ArgumentNullException(nameof(languageName));
+        _engine = OcrEngine.TryCreateFromLanguage(new Language(languageName));
     }
 
     /// <summary>
-    /// Reads the text lines of an image.
+    /// Reads the text lines of an image; each line's rectangle encloses its words.
     /// </summary>
-    public Task<WindowsOcrResult> PredictAsync(IImage image)
+    public async Task<WindowsOcrResult> PredictAsync(IImage image)
     {
         if (image == null)
         {
             throw new ArgumentNullException(nameof(image));
         }
-        return Task.FromException<WindowsOcrResult>(new PlatformNotSupportedException($"No text recognizer for '{LanguageName}' is available on this system."));
+        if (_engine == null)
+        {
+            throw new PlatformNotSupportedException($"No text recognizer for '{LanguageName}' is available on this system.");
+        }
+        using var gray = image.CreateGrayscaledImage();
+        using var bitmap = SoftwareBitmap.CreateCopyFromBuffer(gray.ToDataBytes().AsBuffer(), BitmapPixelFormat.Gray8, gray.Width, gray.Height);
+        var result = await _engine.RecognizeAsync(bitmap);
+        return new WindowsOcrResult
+        {
+            Lines = result.Lines.Select(line => new WindowsOcrLine
+            {
+                Text = line.Text,
+                Rect = line.Words.Select(word => new Rectangle((int)word.BoundingRect.X, (int)word.BoundingRect.Y, (int)word.BoundingRect.Width, (int)word.BoundingRect.Height)).Aggregate(Rectangle.Union),
+            }).ToList(),
+        };
     }
 }

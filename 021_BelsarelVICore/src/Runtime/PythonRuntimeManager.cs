@@ -11,8 +11,8 @@ namespace Belsarel.VI.Core.Runtime
         public static string RuntimeRootDirName { get; set; } = "PythonRuntime";
 
         /// <summary>
-        /// Python ランタイムのフォルダ内のサービススクリプトのファイル名
+        /// Python ランタイムのフォルダ内のサービススクリプトの相対パス（PythonService.DefaultServiceScriptPath と同じ）
         /// </summary>
-        public static string ServicePyFileName { get; set; } = "VI.Service.py";
+        public static string ServicePyFileName { get; set; } = @"belsarel\service\service_process.py";
     }
 }

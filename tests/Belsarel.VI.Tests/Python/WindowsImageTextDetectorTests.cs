@@ -1,0 +1,33 @@
+using Belsarel.VI.Core.Data.OpenCv;
+using Belsarel.VI.Core.Engine;
+using OpenCvSharp;
+
+namespace Belsarel.VI.Tests.Python;
+
+public class WindowsImageTextDetectorTests
+{
+    [Fact]
+    public void TwoWordsOnTwoLinesGiveTwoItemsWithTextAndBox()
+    {
+        using var mat = new Mat(300, 600, MatType.CV_8UC3, Scalar.All(255));
+        Cv2.PutText(mat, "HELLO", new Point(40, 110), HersheyFonts.HersheySimplex, 3, Scalar.All(0), 6);
+        Cv2.PutText(mat, "WORLD", new Point(40, 240), HersheyFonts.HersheySimplex, 3, Scalar.All(0), 6);
+        using var image = new OpenCvImage(mat.ToBytes(".png"));
+        using var detector = new WindowsImageTextDetector("en", new Dictionary<string, string> { ["O"] = "0" });
+        detector.Load("");
+
+        var items = ((IImageTextDetectorOutput)detector.Predict([image]).Single()).Items.ToList();
+
+        Assert.Equal(new[] { "HELLO", "WORLD" }, items.Select(i => i.OriginalText));
+        Assert.Equal(new[] { "HELL0", "W0RLD" }, items.Select(i => i.Text));
+        // Each box holds its word: the baseline at y 110 or 240, letters about 200 wide and 65 high.
+        Assert.All(items.Zip(new[] { 110, 240 }), p =>
+        {
+            var rect = p.First.ROI.Rect;
+            Assert.InRange(rect.X, 30, 50);
+            Assert.InRange(rect.Bottom, p.Second - 5, p.Second + 5);
+            Assert.InRange(rect.Width, 200, 320);
+            Assert.InRange(rect.Height, 50, 80);
+        });
+    }
+}

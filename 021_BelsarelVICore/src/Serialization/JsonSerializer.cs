@@ -43,13 +43,13 @@ namespace Belsarel.VI.Core.Serialization
         }
 
         /// <summary>
-        /// オブジェクトを JSON 文字列に変換する
+        /// オブジェクトを JSON 文字列に変換する（実行時の型で書くので、インターフェイス型で渡した値も複製できる）
         /// </summary>
         public static string ToJsonString<T>(T obj)
         {
             using (var stream = new MemoryStream())
             {
-                Create<T>(null).WriteObject(stream, obj);
+                Create<T>(null, obj?.GetType()).WriteObject(stream, obj);
                 return Encoding.UTF8.GetString(stream.ToArray());
             }
         }
@@ -65,9 +65,9 @@ namespace Belsarel.VI.Core.Serialization
             }
         }
 
-        private static DataContractJsonSerializer Create<T>(IEnumerable<Type> knownTypes)
+        private static DataContractJsonSerializer Create<T>(IEnumerable<Type> knownTypes, Type type = null)
         {
-            return new DataContractJsonSerializer(typeof(T), new DataContractJsonSerializerSettings
+            return new DataContractJsonSerializer(type ?? typeof(T), new DataContractJsonSerializerSettings
             {
                 KnownTypes = knownTypes,
                 UseSimpleDictionaryFormat = true,

@@ -23,7 +23,7 @@ namespace Belsarel.VI.Core.Imaging.Devices
                         DeviceEnvironment.AddDllSearchPath(Path.Combine(solutionPath, @"Lib\CameraDriver"));
                     }
                 }
-                else if(basePath.Contains("Belsarel.VI\\\\Lib"))
+                else if(basePath.Contains(@"Belsarel.VI\Lib"))
                 {
                     DeviceEnvironment.AddDllSearchPath(basePath);
                 }

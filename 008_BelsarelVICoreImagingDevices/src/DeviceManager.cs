@@ -316,8 +316,8 @@ namespace Belsarel.VI.Core.Imaging.Devices
 		}
 
 		/// <summary>
-		/// Safe to call twice. Vendor managers are disposed first, then each device is stopped if
-		/// capturing and disposed.
+		/// Safe to call twice. Each device is stopped if capturing and disposed first, then the
+		/// vendor managers.
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
@@ -327,18 +327,6 @@ namespace Belsarel.VI.Core.Imaging.Devices
 			}
 			if (disposing)
 			{
-				_windowsDevice?.Dispose();
-				_windowsDevice = null;
-				_uniQuickDevice?.Dispose();
-				_uniQuickDevice = null;
-				_keyenceDevice?.Dispose();
-				_keyenceDevice = null;
-				_baslerDevice?.Dispose();
-				_baslerDevice = null;
-				_toshibaTeliDevice?.Dispose();
-				_toshibaTeliDevice = null;
-				_sonyDevice?.Dispose();
-				_sonyDevice = null;
 				if (_devices != null)
 				{
 					foreach (IImagingDevice device in _devices)
@@ -351,6 +339,18 @@ namespace Belsarel.VI.Core.Imaging.Devices
 					}
 					_devices?.Clear();
 				}
+				_windowsDevice?.Dispose();
+				_windowsDevice = null;
+				_uniQuickDevice?.Dispose();
+				_uniQuickDevice = null;
+				_keyenceDevice?.Dispose();
+				_keyenceDevice = null;
+				_baslerDevice?.Dispose();
+				_baslerDevice = null;
+				_toshibaTeliDevice?.Dispose();
+				_toshibaTeliDevice = null;
+				_sonyDevice?.Dispose();
+				_sonyDevice = null;
 			}
 			_disposed = true;
 		}

@@ -59,7 +59,7 @@ public class DatasetTests : IDisposable
         var header = new AggregateSegmentationResultHeader { FileName = "file", IsTrain = "train", AnnotationDetectedStatus = "status", JudgmentHeader = "judgment",
             AnnotationRegionCount = "annotations", CorrectRegionCount = "correct", OverDetectedRegionCount = "over", NotDetectedRegionCount = "missed", ImageComment = "comment" };
 
-        var output = await AggregateResultProvider.ExportSegmentationCsvAsync(images, header, 128, Path.Combine(_Dir, "out", "segmentation.txt"));
+        var output = await AggregateResultProvider.ExportSegmentationCsvAsync(images, header, 0.5, Path.Combine(_Dir, "out", "segmentation.txt"));
 
         Assert.Equal(Path.Combine(_Dir, "out", "segmentation.csv"), output);
         Assert.Equal(["file,train,status,judgment,annotations,correct,over,missed,comment",

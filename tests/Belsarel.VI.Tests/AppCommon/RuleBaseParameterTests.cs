@@ -52,7 +52,7 @@ public class RuleBaseParameterTests
     [Fact]
     public void ImageProcessingListBinarizesAndRoundTrips()
     {
-        var parameters = new ImageProcessingParameterList([new InputImageProcessingParameter(), new GaussianImageProcessingParameter(1), new BinarizationImageProcessingParameter(2) { Threshold = 100 }]);
+        var parameters = new ImageProcessingParameterList([new InputImageProcessingParameter(), new GaussianImageProcessingParameter(1), new BinarizationImageProcessingParameter(2) { Threshold = 0.4 }]);
         using var image = DrawDiscs(2);
 
         using var output = (ImageProcessingOutputData)Run(parameters, image);
@@ -68,7 +68,7 @@ public class RuleBaseParameterTests
     [Fact]
     public void ShapeExtractionListFiltersContoursAndKeepsLineWidthSteps()
     {
-        var parameters = new ShapeExtractionParameterList([new InputContourShapeExtractionParameter(InputContourType.Image, 128, false),
+        var parameters = new ShapeExtractionParameterList([new InputContourShapeExtractionParameter(InputContourType.Image, 0.5, false),
             new AreaShapeExtractionParameter(1) { MinArea = 100, MaxArea = 100000 }, new LineMaxWidthShapeExtractionParameter(2) { MinLength = 1, MaxLength = 100 },
             new LineMinWidthShapeExtractionParameter(3), new LineVarianceWidthShapeExtractionParameter(4), new HolesShapeExtractionParameter(5) { MaxCount = 3 }], InputContourType.Image);
         using var image = DrawDiscs(2);

@@ -98,6 +98,6 @@ public class PythonImageAnomalyDetectorTests
         using var large = Squares(128, 64, new Rect(32, 16, 64, 32));
         using var largeMap = new Detector(new DSize(64, 64), split: false).RoundTrip(large);
         Assert.Equal((128, 64), (largeMap.Width, largeMap.Height));
-        Assert.Equal(new DRectangle(32, 16, 64, 32), largeMap.GetConnectedComponetBlobs(127).Single().Rect);
+        Assert.Equal(new DRectangle(32, 16, 64, 32), largeMap.GetConnectedComponetBlobs(0.5).Single().Rect);
     }
 }

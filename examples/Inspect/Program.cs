@@ -1,4 +1,4 @@
-// Inspects each image of a folder: binarize, keep blobs of 50 px or more, extract their shapes,
+// Inspects each image of a folder: binarize at half the pixel range, keep blobs of 50 px or more, extract their shapes,
 // and judge NG when a shape of 1000 px or more is found.
 // Usage: dotnet run --project examples/Inspect -- <image folder>
 using Belsarel.VI.App.Common;
@@ -15,10 +15,10 @@ using Belsarel.VI.Core.Prediction.Image.RuleBase.ShapeExtraction;
 TaskInspector.Initialize("OK", "NG");
 var taskData = new TaskData();
 var binarize = new ImageProcessingParameterList([new InputImageProcessingParameter(),
-    new BinarizationImageProcessingParameter(1) { Threshold = 128 },
+    new BinarizationImageProcessingParameter(1) { Threshold = 0.5 },
     // The blob maxima start unset (int.MinValue), so they are given here.
     new BlobImageProcessingParameter(2) { MaxSize = int.MaxValue, MinArea = 50, MaxArea = int.MaxValue }]);
-var shapes = new ShapeExtractionParameterList([new InputContourShapeExtractionParameter(InputContourType.Image, 128, false),
+var shapes = new ShapeExtractionParameterList([new InputContourShapeExtractionParameter(InputContourType.Image, 0.5, false),
     new AreaShapeExtractionParameter(1) { MinArea = 1, MaxArea = int.MaxValue }], InputContourType.Image);
 
 var item = new TaskInspectionItem();

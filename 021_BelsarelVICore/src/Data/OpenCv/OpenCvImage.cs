@@ -478,7 +478,7 @@ public class OpenCvImage : IImage
     #region Threshold
 
     public void Threshold(double threshold, bool inverse = false)
-        => Cv2.Threshold(_Mat, _Mat, Level(threshold), 255, inverse ? ThresholdTypes.BinaryInv : ThresholdTypes.Binary);
+        => Cv2.Threshold(_Mat, _Mat, Level(threshold), Level(1), inverse ? ThresholdTypes.BinaryInv : ThresholdTypes.Binary);
 
     public void ThresholdAuto(bool inverse)
     {

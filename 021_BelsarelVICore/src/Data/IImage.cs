@@ -135,7 +135,7 @@ public interface IImage : IDisposable
 
     #region Threshold
 
-    /// <summary>閾値より大きい画素を255、他を0にする（inverseなら逆）</summary>
+    /// <summary>閾値（画素の値域を1とした値）より大きい画素を255、他を0にする（inverseなら逆）</summary>
     void Threshold(double threshold, bool inverse = false);
 
     /// <summary>大津の方法で二値化する（グレースケールになる）</summary>

@@ -92,7 +92,7 @@ public class DataImageTests
     {
         var corners = new[] { new Point(50, 40), new Point(250, 60), new Point(240, 250), new Point(60, 230) };
         using var image = Draw(300, 300, m => Cv2.FillConvexPoly(m, corners, Scalar.All(255)));
-        using var binary = image.CreateThresholdedImage(128);
+        using var binary = image.CreateThresholdedImage(0.5);
 
         image.CorrectTrapezoid(binary);
 

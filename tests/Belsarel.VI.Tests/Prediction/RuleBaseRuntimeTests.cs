@@ -27,7 +27,7 @@ public class RuleBaseRuntimeTests
     public void SavedRuntimeWithBinarizingShapeTaskJudgesDrawnImages()
     {
         TaskInspector.Initialize("OK", "NG");
-        var dataList = new ShapeExtractionDataList(InputContourType.Image, 128, false);
+        var dataList = new ShapeExtractionDataList(InputContourType.Image, 0.5, false);
         dataList.Add(new ShapeExtractionData(ShapeExtractionMethod.Area, new AreaShapeExtraction(100, 100000, false, false), 0));
         var inspector = new TaskInspector();
         var item = new TaskInspectionItem();

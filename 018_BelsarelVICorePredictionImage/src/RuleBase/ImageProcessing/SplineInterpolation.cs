@@ -46,10 +46,10 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.ImageProcessing
             var buffer = new double[size];
 
             var minX = points.First().X;
-            // The curve spans the first to the last point's X in size equal steps; with X from 0
-            // to 255 and size 256, the step is 255/256, so the last sample stops short of the
-            // final X. Points must be sorted by X.
-            var width = (points.Last().X - minX) / size;
+            // The curve spans the first to the last point's X in size samples; with X from 0
+            // to 255 and size 256, the step is 1, so the last sample lands on the final X.
+            // Points must be sorted by X.
+            var width = (points.Last().X - minX) / (size - 1);
 
             //制御点の添字
             var n = 1;

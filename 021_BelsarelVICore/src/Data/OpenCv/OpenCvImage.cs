@@ -209,12 +209,15 @@ public class OpenCvImage : IImage
         return result;
     }
 
+    /// <summary>画素の値域を1とした閾値を画素値にする（8ビットは255倍、16ビットは65535倍、浮動小数点はそのまま）</summary>
+    private double Level(double threshold) => threshold * (ElemSize1 switch { 1 => 255, 2 => 65535, _ => 1 });
+
     /// <summary>閾値より大きい画素を255とした8ビット1チャンネルの画像を作る</summary>
     private Mat Binarize(double threshold)
     {
         using var gray = ConvertChannel(_Mat, 1);
         var result = new Mat();
-        Cv2.Compare(gray, Scalar.All(threshold), result, CmpTypes.GT);
+        Cv2.Compare(gray, Scalar.All(Level(threshold)), result, CmpTypes.GT);
         return result;
     }
 
@@ -475,7 +478,7 @@ public class OpenCvImage : IImage
     #region Threshold
 
     public void Threshold(double threshold, bool inverse = false)
-        => Cv2.Threshold(_Mat, _Mat, threshold, 255, inverse ? ThresholdTypes.BinaryInv : ThresholdTypes.Binary);
+        => Cv2.Threshold(_Mat, _Mat, Level(threshold), 255, inverse ? ThresholdTypes.BinaryInv : ThresholdTypes.Binary);
 
     public void ThresholdAuto(bool inverse)
     {

@@ -598,8 +598,8 @@ namespace Belsarel.VI.Core.Prediction.Image
                                     {
                                         var offsetX = regionOutput.ROI.X < 0 ? -regionOutput.ROI.X : 0;
                                         var offsetY = regionOutput.ROI.Y < 0 ? -regionOutput.ROI.Y : 0;
-                                        var width = Math.Max(regionOutput.ROI.Width + regionOutput.ROI.X > originalImage.Width ? originalImage.Width - regionOutput.ROI.X : regionOutput.ROI.Width, originalImage.Width);
-                                        var height = Math.Max(regionOutput.ROI.Height + regionOutput.ROI.Y > originalImage.Height ? originalImage.Height - regionOutput.ROI.Y : regionOutput.ROI.Height, originalImage.Height);
+                                        var width = Math.Min(regionOutput.ROI.Width + regionOutput.ROI.X > originalImage.Width ? originalImage.Width - regionOutput.ROI.X : regionOutput.ROI.Width, originalImage.Width);
+                                        var height = Math.Min(regionOutput.ROI.Height + regionOutput.ROI.Y > originalImage.Height ? originalImage.Height - regionOutput.ROI.Y : regionOutput.ROI.Height, originalImage.Height);
 
                                         using var scoreMapFiller = scoreMap.Crop(offsetX, offsetY, width, height);
 

@@ -61,7 +61,7 @@ internal sealed class Contour : IContour
         var line = Cv2.FitLine(Outer, DistanceTypes.L2, 0, 0.01, 0.01);
         var ts = Outer.Select(p => (p.X - line.X1) * line.Vx + (p.Y - line.Y1) * line.Vy).ToList();
         var (min, max) = (ts.Min(), ts.Max());
-        var slope = Math.Atan2(line.Vy, line.Vx) * 180.0 / Math.PI;
+        var slope = -Math.Atan2(line.Vy, line.Vx) * 180.0 / Math.PI;
         if (slope > 90) slope -= 180;
         else if (slope <= -90) slope += 180;
         LineSlope = new LineSlope(

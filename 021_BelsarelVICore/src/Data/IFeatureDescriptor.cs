@@ -5,10 +5,10 @@ namespace Belsarel.VI.Core.Data;
 /// </summary>
 public interface IFeatureDescriptor : IDisposable
 {
-    /// <summary>特徴点（元画像座標）</summary>
+    /// <summary>特徴点（領域上の座標）</summary>
     IReadOnlyCollection<PointD> KeyPoints { get; }
 
-    /// <summary>直前の<see cref="Matching"/>で対応が取れた、この記述子側の特徴点（元画像座標）</summary>
+    /// <summary>直前の<see cref="Matching"/>で対応が取れた、この記述子側の特徴点（領域上の座標）</summary>
     IReadOnlyCollection<PointD> MatchPoints { get; }
 
     /// <summary>

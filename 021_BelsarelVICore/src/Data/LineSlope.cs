@@ -11,7 +11,7 @@ public class LineSlope
     /// <summary>直線上の輪郭のもう一端</summary>
     public PointD Point1 { get; }
 
-    /// <summary>傾き（度、-90～90、画像の右向きが0で下向きが正）</summary>
+    /// <summary>傾き（度、-90～90、画像の右向きが0で上向き（反時計回り）が正）</summary>
     public double Slope { get; }
 
     public LineSlope(PointD point0, PointD point1, double slope)

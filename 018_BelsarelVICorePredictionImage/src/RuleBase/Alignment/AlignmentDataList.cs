@@ -72,11 +72,9 @@ namespace Belsarel.VI.Core.Prediction.Image.RuleBase.Alignment
                     // from an earlier step are kept.
                     if (alignedBoundingBox != null)
                     {
-                        // The step's angle is relative to the input box, so the input's angle is
-                        // added to it. For example, 350 + 20 = 370 becomes 10 after the loop
-                        // below. Negative sums are left as they are.
-                        alignedBoundingBox.Angle += boundingBox.Angle;
-
+                        // The step's angle already includes the input box's angle. Angles of 360
+                        // or more are brought back, so 370 becomes 10. Negative angles are left as
+                        // they are.
                         while (alignedBoundingBox.Angle >= 360d)
                         {
                             alignedBoundingBox.Angle -= 360d;

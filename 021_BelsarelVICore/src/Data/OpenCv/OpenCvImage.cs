@@ -742,18 +742,19 @@ public class OpenCvImage : IImage
         => CreateFeatureDescriptor(roi, maskImage, OpenCvSharp.Features2D.SIFT.Create(nFeatures, nOctaveLayers, contrastThreshold, edgeThreshold, sigma), NormTypes.L2);
 
     /// <summary>
-    /// 探索範囲（nullなら画像全体、回転付きなら起こして）の特徴点と特徴量を求める
+    /// この画像（元画像上の領域<paramref name="roi"/>を起こした画像か、その縮小。nullなら画像全体が領域）の特徴点と特徴量を求める。
+    /// 特徴点の座標は領域の大きさに合わせる
     /// </summary>
     private IFeatureDescriptor CreateFeatureDescriptor(IBoundingBox roi, IImage maskImage, Feature2D detector, NormTypes normType)
     {
         using (detector)
         {
             var rect = roi == null ? new Rect(0, 0, Width, Height) : ToRect(roi.Rect);
-            using var target = roi == null ? _Mat.Clone() : CropRotated(rect, roi.Angle);
             using var mask = maskImage == null ? new Mat() : ToMask(maskImage);
-            using var roiMask = maskImage == null || roi == null ? mask.Clone() : new OpenCvImage(mask.Clone()).CropRotated(rect, roi.Angle);
             var descriptors = new Mat();
-            detector.DetectAndCompute(target, roiMask, out var keyPoints, descriptors);
+            detector.DetectAndCompute(_Mat, mask, out var keyPoints, descriptors);
+            var (sx, sy) = ((float)rect.Width / Width, (float)rect.Height / Height);
+            keyPoints = keyPoints.Select(k => new KeyPoint(k.Pt.X * sx, k.Pt.Y * sy, k.Size, k.Angle, k.Response, k.Octave, k.ClassId)).ToArray();
             return new FeatureDescriptor(keyPoints, descriptors, normType, new BoundingBox
             {
                 Rect = new DRectangle(rect.X, rect.Y, rect.Width, rect.Height),

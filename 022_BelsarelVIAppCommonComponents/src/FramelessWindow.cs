@@ -17,6 +17,7 @@ namespace Belsarel.VI.App.Common.Components
         public FramelessWindow()
         {
             SetResourceReference(StyleProperty, typeof(FramelessWindow));
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
             CommandBindings.Add(new CommandBinding(SystemCommands.CloseWindowCommand, (s, e) => SystemCommands.CloseWindow(this)));
             MouseLeftButtonDown += (s, e) => DragMove();
         }

@@ -727,7 +727,7 @@ namespace Belsarel.VI.Core.Prediction.Image
                             //ロックの外でやると、並行処理されているから一部の処理結果が失われる可能性がある
                             lock (locker)
                             {
-                                childrenOutputs.ForEach(a => a.ParentTaskName = task.Name);
+                                childrenOutputs.ForEach(a => a.ParentTaskName ??= task.Name);
                                 results.AddRange(childrenOutputs);
                             }
 

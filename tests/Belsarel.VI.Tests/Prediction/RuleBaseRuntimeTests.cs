@@ -3,6 +3,7 @@ using Belsarel.VI.Core.Data.OpenCv;
 using Belsarel.VI.Core.Prediction.Image;
 using Belsarel.VI.Core.Prediction.Image.Inspection;
 using Belsarel.VI.Core.Prediction.Image.Output;
+using Belsarel.VI.Core.Prediction.Image.RuleBase.ImageProcessing;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.ShapeExtraction;
 using OpenCvSharp;
 
@@ -55,6 +56,31 @@ public class RuleBaseRuntimeTests
             output = Assert.IsType<ShapeExtractionTaskOutput>(Assert.Single(runtime.Predict(blank).TaskOutputs));
             Assert.Empty(output.Regions.Single().Blobs);
             Assert.Equal("OK", output.InspectionOutput.TotalResult);
+
+            // A tree binarize → shapes → {large, small}: each output names its direct parent,
+            // whether siblings run in sequence or in parallel.
+            foreach (var parallel in new[] { false, true })
+            {
+                var binarize = new ImageProcessingDataList();
+                binarize.Add(new ImageProcessingData(ImageProcessingMethod.Binarization, new BinarizationImageProcessing(0.5, false, false), 0));
+                var root = new RuleBaseTask(binarize, null, null, null, "binarize", null, null, null);
+                RuleBaseTask Shapes(string name)
+                {
+                    var list = new ShapeExtractionDataList(InputContourType.Image, 0.5, false);
+                    list.Add(new ShapeExtractionData(ShapeExtractionMethod.Area, new AreaShapeExtraction(100, 100000, false, false), 0));
+                    return new RuleBaseTask(list, null, null, null, name, null, null, null);
+                }
+                var shapes = Shapes("shapes");
+                root.Children.Add(shapes);
+                shapes.Children.Add(Shapes("large"));
+                shapes.Children.Add(Shapes("small"));
+                using var tree = new PredictRuntime { Tasks = [root], IsParallelPredictTasks = parallel };
+
+                var outputs = tree.Predict(twoDiscs).TaskOutputs;
+
+                Assert.Equal(["binarize ← ", "large ← shapes", "shapes ← binarize", "small ← shapes"],
+                    outputs.Select(a => $"{a.Name} ← {a.ParentTaskName}").Distinct().Order());
+            }
         }
         finally
         {

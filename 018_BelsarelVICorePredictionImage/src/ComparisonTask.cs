@@ -178,27 +178,29 @@ namespace Belsarel.VI.Core.Prediction.Image
 
                             foreach (var comparisonImageInfo in roiComparisonOutputDataTemp.ComparisonImageBoundingBoxList.ComparisonImageBoundingBoxes)
                             {
+                                // The ROI is cloned so the stored output does not share the
+                                // bounding box used as a dictionary key.
+                                var roi = comparisonImageInfo.BoundingBox.Clone();
+                                var comparisonBoundingBox =
+                                    roiComparisonOutputDataTemp.ComparisonImageBoundingBoxList.GetComparisonBoundingBox(roi).ToComparisonBoundingBox();
+
                                 if (comparisonImageInfo.IsEnabled)
                                 {
-                                    // The ROI is cloned so the stored output does not share the
-                                    // bounding box used as a dictionary key.
-                                    var roi = comparisonImageInfo.BoundingBox.Clone();
-                                    var comparisonBoundingBox =
-                                        roiComparisonOutputDataTemp.ComparisonImageBoundingBoxList.GetComparisonBoundingBox(roi).ToComparisonBoundingBox();
-
                                     var regionOutput = new ROIComparisonRegionOutput()
                                     {
                                         ROI = roi,
                                         ComparisonBoundingBox = comparisonBoundingBox
                                     };
                                     roiComparisonTaskOutput.Regions.Add(regionOutput);
-                                    // The lookup uses the original box as the key, so the
-                                    // comparison output must return the same box instances or
-                                    // equal keys as the preprocessed buffers, otherwise
-                                    // KeyNotFoundException is thrown.
-                                    preprocessingImageBufferDictionary[comparisonImageInfo.BoundingBox].Output =
-                                        new ROIComparisonOutputData(comparisonBoundingBox);
                                 }
+                                // Every patch, enabled or not, hands its comparison box on to the
+                                // child tasks' crop (disabled ones serve inverse extraction).
+                                // The lookup uses the original box as the key, so the
+                                // comparison output must return the same box instances or
+                                // equal keys as the preprocessed buffers, otherwise
+                                // KeyNotFoundException is thrown.
+                                preprocessingImageBufferDictionary[comparisonImageInfo.BoundingBox].Output =
+                                    new ROIComparisonOutputData(comparisonBoundingBox);
                             }
 
                             Profiler.End(key);

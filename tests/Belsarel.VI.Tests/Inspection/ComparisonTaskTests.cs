@@ -63,7 +63,10 @@ public class ComparisonTaskTests
 
         var output = Assert.IsType<ROIComparisonTaskOutput>(Assert.Single(outputs));
         Assert.Equal(expected, string.Join(",", output.Regions.Select(r => Array.IndexOf(Regions, r.ROI.Rect))));
-        // Each kept region hands its comparison box on to the child tasks' crop.
-        Assert.Equal(output.Regions.Count, buffers.Count(b => ((ROIComparisonOutputData)b.Output)?.ComparisonBoundingBox.IsEnabled == true));
+        // Every region, kept or not, hands its comparison box on to the child tasks' crop, which takes
+        // the kept ones, or with inverse extraction the others.
+        Assert.Equal(output.Regions.Count, buffers.Count(b => ((ROIComparisonOutputData)b.Output).ComparisonBoundingBox.IsEnabled));
+        Assert.Equal(output.Regions.Count, new Preprocessor(null, new CropComparisonRectProcessor(false)).PreprocessImage(image, buffers.ToList()).Count);
+        Assert.Equal(Regions.Length - output.Regions.Count, new Preprocessor(null, new CropComparisonRectProcessor(false) { IsInverseExtract = true }).PreprocessImage(image, buffers.ToList()).Count);
     }
 }

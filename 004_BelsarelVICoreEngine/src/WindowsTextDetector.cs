@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Belsarel.VI.Core.Data;
+using Belsarel.VI.Core.Data.OpenCv;
 using Windows.Globalization;
 using Windows.Graphics.Imaging;
 using Windows.Media.Ocr;
@@ -42,7 +43,12 @@ public class WindowsTextDetector
             throw new PlatformNotSupportedException($"No text recognizer for '{LanguageName}' is available on this system.");
         }
         using var gray = image.CreateGrayscaledImage();
-        using var bitmap = SoftwareBitmap.CreateCopyFromBuffer(gray.ToDataBytes().AsBuffer(), BitmapPixelFormat.Gray8, gray.Width, gray.Height);
+        // The recogniser reads 8-bit pixels: the grey image is scaled from its depth's range to
+        // 0-255 and pasted into an 8-bit one.
+        gray.ConvertBrightnessAndContrast(gray.ElemSize1 switch { 1 => 1, 2 => 255 / 65535.0, _ => 255 }, 0);
+        using var gray8 = OpenCvImage.CreateGrayRectangle(gray.Width, gray.Height, 0);
+        gray8.PasteImage(gray, 0, 0);
+        using var bitmap = SoftwareBitmap.CreateCopyFromBuffer(gray8.ToDataBytes().AsBuffer(), BitmapPixelFormat.Gray8, gray8.Width, gray8.Height);
         var result = await _engine.RecognizeAsync(bitmap);
         return new WindowsOcrResult
         {

@@ -29,5 +29,11 @@ public class WindowsImageTextDetectorTests
             Assert.InRange(rect.Width, 200, 320);
             Assert.InRange(rect.Height, 50, 80);
         });
+
+        // The same drawing saved as a 16-bit image reads the same.
+        using var mat16 = new Mat();
+        mat.ConvertTo(mat16, MatType.CV_16UC3, 257);
+        using var image16 = new OpenCvImage(mat16.ToBytes(".png"));
+        Assert.Equal(new[] { "HELL0", "W0RLD" }, ((IImageTextDetectorOutput)detector.Predict([image16]).Single()).Items.Select(i => i.Text));
     }
 }

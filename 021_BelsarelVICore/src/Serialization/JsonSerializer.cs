@@ -67,10 +67,10 @@ namespace Belsarel.VI.Core.Serialization
 
         private static DataContractJsonSerializer Create<T>(IEnumerable<Type> knownTypes, Type type = null)
         {
+            // Dictionaries keep the default key/value form, which also carries keys that are classes.
             return new DataContractJsonSerializer(type ?? typeof(T), new DataContractJsonSerializerSettings
             {
                 KnownTypes = knownTypes,
-                UseSimpleDictionaryFormat = true,
             });
         }
     }

@@ -31,6 +31,10 @@ public class TaskDataTests : IDisposable
         task.AppendClass(task.GetNewClass());
         task.RuleBaseParameterList = new AlignmentParameterList([new InputAlignmentParameter(),
             new SIFTAlignmentParameter(1) { ContrastThreshold = 0.08, EdgeThreshold = 12, Sigma = 2 }], AlignmentInputType.ScoreMap);
+        // A grid training area keys its cells by a class (SparseMatrixIndexer).
+        var cells = new SparseMatrix<bool>(2, 3);
+        cells.Add(new SparseMatrixIndexer(1, 2), true);
+        task.TrainingArea = new Belsarel.VI.App.Common.Training.GridTrainingArea(true, 2, 3, cells, new Dictionary<string, SparseMatrix<bool>> { ["a.png"] = cells });
         var path = Path.Combine(_Dir, "align.json");
 
         AtomicJsonSerializer.Serialize(task, path);
@@ -43,6 +47,9 @@ public class TaskDataTests : IDisposable
         Assert.Equal(("align", TaskType.Alignment, TaskCategory.RuleBase, "second save", "Alignment_0"), (loaded.Name, loaded.TaskType, loaded.TaskCategory, loaded.Comment, loaded.ClassNames.Single()));
         var sift = (SIFTAlignmentParameter)((AlignmentParameterList)loaded.RuleBaseParameterList).RuleBaseParameters[1];
         Assert.Equal((0.08, 12d, 2d), (sift.ContrastThreshold, sift.EdgeThreshold, sift.Sigma));
+        var grid = Assert.IsType<Belsarel.VI.App.Common.Training.GridTrainingArea>(loaded.TrainingArea);
+        Assert.True(grid.Matrix.Matrix[new SparseMatrixIndexer(1, 2)]);
+        Assert.True(grid.ImageMatrix["a.png"].Matrix[new SparseMatrixIndexer(1, 2)]);
     }
 
     [Fact]

@@ -111,7 +111,7 @@ public class BoundingBox : IBoundingBox
         Rect = new Rectangle((int)(Rect.X * scale), (int)(Rect.Y * scale), (int)(Rect.Width * scale), (int)(Rect.Height * scale));
     }
 
-    public string ToStringRegion() => FormattableString.Invariant($"{Rect.X},{Rect.Y},{Rect.Width},{Rect.Height},{Angle}");
+    public string ToStringRegion() => FormattableString.Invariant($"{Rect.X} {Rect.Y} {Rect.Width} {Rect.Height} {Angle}");
 
     #endregion
 }

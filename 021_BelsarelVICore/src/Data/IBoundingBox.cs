@@ -62,6 +62,6 @@ public interface IBoundingBox
     /// <summary>位置と大きさを拡大縮小する</summary>
     void Scaling(double scale);
 
-    /// <summary>領域を文字列にする</summary>
+    /// <summary>領域を文字列にする（"X Y 幅 高さ 角度"、CSV の1項目になるよう空白区切り）</summary>
     string ToStringRegion();
 }

@@ -86,10 +86,13 @@ public class DatasetTests : IDisposable
 
         var output = await AggregateResultProvider.ExportClassificationCsvAsync(images, header, Path.Combine(_Dir, "classification.csv"));
 
+        var lines = File.ReadAllLines(output);
         Assert.Equal(["file,region,train,judgment,annotation,prediction,score,comment",
-            $"a.png,{Box(10, 10, 20, 20).ToStringRegion()},True,Correct,ok,ok,{0.5},c",
-            $"a.png,{Box(100, 100, 20, 20).ToStringRegion()},True,NoAnnotation,,ng,{0.25},c",
-            $"unannotated.png,{Box(0, 0, 5, 5).ToStringRegion()},,NoAnnotation,,ng,1,"], File.ReadAllLines(output));
+            $"a.png,10 10 20 20 0,True,Correct,ok,ok,{0.5},c",
+            $"a.png,100 100 20 20 0,True,NoAnnotation,,ng,{0.25},c",
+            $"unannotated.png,0 0 5 5 0,,NoAnnotation,,ng,1,"], lines);
+        // The region is one field: every row has as many fields as the header.
+        Assert.All(lines, line => Assert.Equal(lines[0].Split(',').Length, line.Split(',').Length));
     }
 
     [Fact]

@@ -34,6 +34,10 @@ public class ImageHeaderTests : IDisposable
         Assert.True(ImageUtils.Validation(pgm));
         File.WriteAllBytes(pgm, File.ReadAllBytes(pgm)[..^10]);
         Assert.False(ImageUtils.Validation(pgm));
+        // A cut BMP is shorter than the file size its header declares.
+        var bmp = Path.Combine(_Dir, "color.bmp");
+        File.WriteAllBytes(bmp, File.ReadAllBytes(bmp)[..^100]);
+        Assert.False(ImageUtils.Validation(bmp));
     }
 
     [Fact]

@@ -63,8 +63,8 @@ public class BmpReader : IImageReader
             return false;
         }
 
-        reader.BaseStream.Seek(6, SeekOrigin.Begin);
-        // The declared file size at offset 6 may not exceed the actual stream length; shorter
+        reader.BaseStream.Seek(2, SeekOrigin.Begin);
+        // The declared file size at offset 2 may not exceed the actual stream length; shorter
         // declared sizes pass.
         return reader.ReadInt32() <= reader.BaseStream.Length;
     }

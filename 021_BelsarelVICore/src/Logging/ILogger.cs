@@ -12,7 +12,7 @@ namespace Belsarel.VI.Core.Logging
         void Warning(string message, Exception ex = null);
 
         /// <param name="showUI">画面にも表示するか（画面を持つ出力先のみ）</param>
-        void Error(string message, Exception ex = null, bool showUI = true);
+        void Error(string message, Exception ex = null, bool showUI = true, bool disablePropogate = false);
 
         void Log(LogEntry entry, bool showUI = false);
     }

@@ -11,7 +11,7 @@ namespace Belsarel.VI.Core.Logging
 
         public void Warning(string message, Exception ex = null) => Log(new LogEntry(LogLevel.Warning, message, ex));
 
-        public void Error(string message, Exception ex = null, bool showUI = true) => Log(new LogEntry(LogLevel.Error, message, ex), showUI);
+        public void Error(string message, Exception ex = null, bool showUI = true, bool disablePropogate = false) => Log(new LogEntry(LogLevel.Error, message, ex), showUI);
 
         public void Log(LogEntry entry, bool showUI = false)
         {

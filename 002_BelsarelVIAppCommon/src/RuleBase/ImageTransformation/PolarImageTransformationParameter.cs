@@ -106,7 +106,7 @@ UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventA
 public PolarImageTransformationParameter(int number) : base(ImageTransformationMethod.Polar, number)
 {
 _PolarInputType = PolarInputType.Manual;
-// The center point starts as null. It is only used when the input type is Custom, which is also
+// The center point starts as null. It is only used when the input type is Manual, which is also
 // the default, so it must be set before use.
 _CenterPoint = null;
 // A radius of 0 is a placeholder until the user sets one.

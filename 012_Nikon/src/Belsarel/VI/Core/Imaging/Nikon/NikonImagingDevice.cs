@@ -238,7 +238,7 @@ namespace Belsarel.VI.Core.Imaging.Nikon
                 int length = NativeApi.NativeCapturedImage_Length(nativeCapturedImagePtr);
                 if(nativeImageBytes == (IntPtr)0 || length == 0)
                 {
-                    LogManager.Logger.Error("Can't capture image.");
+                    LogManager.Logger.Error("Can't capture image.", disablePropogate: false);
                     return null;
                 }
 

@@ -19,6 +19,17 @@ public class DeviceManagerTests
         var names = manager.Devices.Select(d => d.Name).ToList();
         var basler = manager.Devices.Single(d => d.Name == "Basler StandIn Camera 1");
         basler.StartCapturing();
+        // The video-capture camera, listed first, is opened in one of its media types and captures frame after frame.
+        var camera = (Belsarel.VI.Core.Imaging.VideoCapture.IDevice)manager.Devices[0];
+        var mediaType = camera.SupportedMediaTypes[1];
+        camera.SetMediaType(mediaType);
+        camera.StartCapturing();
+        using (var first = camera.Capture(1000))
+        using (var second = camera.Capture(1000))
+        {
+            Assert.All(new[] { first.Image, second.Image }, image => Assert.Equal((mediaType.FrameWidth, mediaType.FrameHeight, 3), (image.Width, image.Height, image.ChannelNum)));
+            Assert.NotEqual(first.Image.ToDataBytes(), second.Image.ToDataBytes());
+        }
 
         manager.Dispose();
 

@@ -109,8 +109,8 @@ namespace Belsarel.VI.App.Common
         CreateNoWindow = true
       };
 
-      p.StartInfo.Arguments += @"-Command 'Get-AppPackage -Name Valsavo.Belsarel.VisionInspector";
-      p.StartInfo.Arguments += @"' " + QuotePowerShellLiteral(targetPath);
+      p.StartInfo.Arguments += @"-Command ""if (-not (Get-AppPackage -Name Valsavo.Belsarel.VisionInspector)) { exit 1 }; ";
+      p.StartInfo.Arguments += QuotePowerShellLiteral(targetPath) + "\"";
       p.Start();
       p.WaitForExit();
       if (p.ExitCode == 0)
@@ -119,7 +119,7 @@ namespace Belsarel.VI.App.Common
       }
 
 
-      if (isMSIX)
+      if (!isMSIX)
       {
         LogManager.Logger.Debug($"Real AppData path: {targetPath}");
         return targetPath;

@@ -62,7 +62,7 @@ namespace Belsarel.VI.App.Common
             }
 
             // Returns the fraction as a whole number.
-            return (T)Convert.ChangeType((Math.Truncate(fraction) * sign), typeof(T), CultureInfo.InvariantCulture);
+            return (T)Convert.ChangeType((Math.Truncate((decimal)fraction) * sign), typeof(T), CultureInfo.InvariantCulture);
         }
         #endregion
     }

@@ -55,7 +55,7 @@ namespace Belsarel.VI.App.Common
 
                 // Framework types are not descended into. A type with no namespace makes Namespace
                 // null and this call throws.
-                if (type.Namespace.StartsWith("System."))
+                if (type.Namespace == "System" || type.Namespace.StartsWith("System."))
                 {
                     return outputList;
                 }

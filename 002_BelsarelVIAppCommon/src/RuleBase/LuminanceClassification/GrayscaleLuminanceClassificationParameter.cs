@@ -18,7 +18,13 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter GrayScaleHistogramRangeParameter {
             get => this._GrayScaleHistogramRangeParameter;
             set {
+                if(this._GrayScaleHistogramRangeParameter != null) {
+                    this._GrayScaleHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                }
                 this._GrayScaleHistogramRangeParameter = value;
+                if(value != null) {
+                    value.Updated += this.UpdateHistogramRangeParameter;
+                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -46,6 +52,7 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         /// </summary>
         [OnDeserialized]
         private void DeserializeMethod(StreamingContext context) {
+            this._GrayScaleHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
             this._GrayScaleHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;
         }
     }

@@ -21,7 +21,13 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter HueHistogramRangeParameter {
             get => this._HueHistogramRangeParameter;
             set {
+                if(this._HueHistogramRangeParameter != null) {
+                    this._HueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                }
                 this._HueHistogramRangeParameter = value;
+                if(value != null) {
+                    value.Updated += this.UpdateHistogramRangeParameter;
+                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -30,7 +36,13 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter SaturationHistogramRangeParameter {
             get => this._SaturationHistogramRangeParameter;
             set {
+                if(this._SaturationHistogramRangeParameter != null) {
+                    this._SaturationHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                }
                 this._SaturationHistogramRangeParameter = value;
+                if(value != null) {
+                    value.Updated += this.UpdateHistogramRangeParameter;
+                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -39,7 +51,13 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter ValueHistogramRangeParameter {
             get => this._ValueHistogramRangeParameter;
             set {
+                if(this._ValueHistogramRangeParameter != null) {
+                    this._ValueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                }
                 this._ValueHistogramRangeParameter = value;
+                if(value != null) {
+                    value.Updated += this.UpdateHistogramRangeParameter;
+                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -83,6 +101,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         /// </summary>
         [OnDeserialized]
         private void DeserializeMethod(StreamingContext context) {
+            this._HueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+            this._SaturationHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+            this._ValueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
             this._HueHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;
             this._SaturationHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;
             this._ValueHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;

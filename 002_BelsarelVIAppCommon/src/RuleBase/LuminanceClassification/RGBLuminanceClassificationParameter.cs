@@ -21,7 +21,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter RedHistogramRangeParameter {
             get => this._RedHistogramRangeParameter;
             set {
+                if(this._RedHistogramRangeParameter != null) this._RedHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
                 this._RedHistogramRangeParameter = value;
+                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -30,7 +32,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter GreenHistogramRangeParameter {
             get => this._GreenHistogramRangeParameter;
             set {
+                if(this._GreenHistogramRangeParameter != null) this._GreenHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
                 this._GreenHistogramRangeParameter = value;
+                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -39,7 +43,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter BlueHistogramRangeParameter {
             get => this._BlueHistogramRangeParameter;
             set {
+                if(this._BlueHistogramRangeParameter != null) this._BlueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
                 this._BlueHistogramRangeParameter = value;
+                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -83,6 +89,9 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         /// </summary>
         [OnDeserialized]
         private void DeserializeMethod(StreamingContext context) {
+            this._RedHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+            this._GreenHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+            this._BlueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
             this._RedHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;
             this._GreenHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;
             this._BlueHistogramRangeParameter.Updated += this.UpdateHistogramRangeParameter;

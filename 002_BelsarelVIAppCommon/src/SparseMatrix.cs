@@ -116,15 +116,14 @@ namespace Belsarel.VI.App.Common
 
         public static bool operator ==(SparseMatrixIndexer left, SparseMatrixIndexer right)
         {
-            // Null on the left always gives false, even when both sides are null.
-            return left?.Equals(right) ?? false;
+            // Two nulls are equal; a null and a non-null are not.
+            return left is null ? right is null : left.Equals(right);
         }
 
         public static bool operator !=(SparseMatrixIndexer left, SparseMatrixIndexer right)
         {
-            // Null on the left gives false here too, so a null left operand is neither equal nor
-            // unequal.
-            return left?.Equals(right) == false;
+            // Always the opposite of ==, including when either operand is null.
+            return !(left == right);
         }
 
         public bool Equals(SparseMatrixIndexer other)

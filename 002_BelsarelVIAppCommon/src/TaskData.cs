@@ -333,7 +333,7 @@ public class TaskData
                     item = new TaskInspectionItem();
                     item.AppendCondition(new ClassificationInspectionItemCondition()
                     {
-                        ClassName = ClassNames.First()
+                        ClassName = ClassNames?.FirstOrDefault()
                     });
                     break;
                 case TaskType.ShapeExtraction:
@@ -791,7 +791,7 @@ public class TaskData
 
         foreach (var taskInspectionItemCondition in classificationInspectionItemConditions)
         {
-            taskInspectionItemCondition.ClassName = ClassNames.First();
+            taskInspectionItemCondition.ClassName = ClassNames?.FirstOrDefault();
         }
 
         ClassUpdated?.Invoke(this, new(UpdateTaskEventArgs.UpdateTypes.RemoveClass, this, classData));
@@ -891,8 +891,8 @@ public class TaskData
     /// <returns></returns>
     public Dictionary<ClassData, Color> GetClassColors()
     {
-        // キャッシュ済みで件数が一致している場合はキャッシュを返す
-        if (_ClassColors != null && ClassList.Count == _ClassColors.Count)
+        // キャッシュ済みで件数と全クラスが一致している場合はキャッシュを返す
+        if (_ClassColors != null && ClassList.Count == _ClassColors.Count && ClassList.All(_ClassColors.ContainsKey))
         {
             return _ClassColors;
         }

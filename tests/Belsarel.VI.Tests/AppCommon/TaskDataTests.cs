@@ -9,6 +9,7 @@ using Belsarel.VI.Core.Data.OpenCv;
 using Belsarel.VI.Core.Engine;
 using Belsarel.VI.Core.Prediction.Image.Comparison.ROI;
 using Belsarel.VI.Core.Prediction.Image.Comparison.ROI.Extraction;
+using Belsarel.VI.Core.Prediction.Image.Inspection;
 using Belsarel.VI.Core.Prediction.Image.Preprocessing;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.Alignment;
 using Belsarel.VI.Core.Prediction.Image.RuleBase.BarcodeReader;
@@ -50,6 +51,26 @@ public class TaskDataTests : IDisposable
         var grid = Assert.IsType<Belsarel.VI.App.Common.Training.GridTrainingArea>(loaded.TrainingArea);
         Assert.True(grid.Matrix.Matrix[new SparseMatrixIndexer(1, 2)]);
         Assert.True(grid.ImageMatrix["a.png"].Matrix[new SparseMatrixIndexer(1, 2)]);
+    }
+
+    [Fact]
+    public void ClassificationConditionAndColoursFollowTheClassList()
+    {
+        var task = new TaskData { Name = "sort", TaskType = TaskType.Classification };
+        // A new task has no classes yet; its default condition names none.
+        var condition = (ClassificationInspectionItemCondition)task.TaskInspector.Items.Single().Conditions.Single();
+        Assert.Null(condition.ClassName);
+        var ok = new ClassData("ok", System.Drawing.Color.Green);
+        task.AppendClass(ok);
+        condition.ClassName = "ok";
+        Assert.Equal([ok], task.GetClassColors().Keys);
+
+        task.RemoveClass(ok);
+        var ng = new ClassData("ng", System.Drawing.Color.Red);
+        task.AppendClass(ng);
+
+        Assert.Null(condition.ClassName);
+        Assert.Equal([ng], task.GetClassColors().Keys);
     }
 
     [Fact]

@@ -288,7 +288,7 @@ namespace Belsarel.VI.App.Common
                             for (var i = 1; i < records.Count; i++)
                             {
                                 var line = records[i];
-                                if (int.TryParse(line[0], out var epoch) &&
+                                if (line.Count >= 3 && int.TryParse(line[0], out var epoch) &&
                                     double.TryParse(line[1], out var trainLoss) &&
                                     double.TryParse(line[2], out var valLoss))
                                 {

@@ -36,7 +36,8 @@ public class TrainingTests : IDisposable
         history.TrainingInformation = new TrainingInformation(task, new Dictionary<string, int> { ["0"] = 3, ["1"] = 1 }, ["a.png"], 64, 48);
         history.IsTrainFinished = true;
         history.Save();
-        File.WriteAllLines(history.TrainingLogFilePath, ["epoch,loss,val_loss,step,max_step", "1,0.5,0.75,2,4", "2,0.25,bad,3,4", "3,0.125,0.5,4,4"]);
+        // The last row is still being written by the trainer.
+        File.WriteAllLines(history.TrainingLogFilePath, ["epoch,loss,val_loss,step,max_step", "1,0.5,0.75,2,4", "2,0.25,bad,3,4", "3,0.125,0.5,4,4", "4"]);
 
         var loaded = TrainingHistory.Load(Path.Combine(_Dir, "run1", "run1" + TrainingHistory.TrainingHistoryFileExtension));
 

@@ -270,7 +270,7 @@ namespace Belsarel.VI.App.Common
             Epoch = taskData.TrainingParameters.Epoch;
 
             // device ID
-            DeviceID = taskData.TrainingParameters.TrainingDeviceName.ToLower(System.Globalization.CultureInfo.CurrentCulture);
+            DeviceID = taskData.TrainingParameters.TrainingDeviceName?.ToLower(System.Globalization.CultureInfo.CurrentCulture);
 
             // Weights save file path
             WeightFileSavePath = weightFileSavePath;

@@ -83,7 +83,7 @@ namespace Belsarel.VI.App.Common
                             else
                             {
                                 // Row 0 is the header, so parsing starts at row 1; a malformed row
-                                // throws out of Load, since only FileLoadException is caught.
+                                // throws out of Load, since only IOException is caught.
                                 for (int i = 1; i < lineData.Count; i++)
                                 {
                                     statuses.Add(TrainingProgressStatus.CreateTrainingProgressStatus(lineData[i]));
@@ -95,7 +95,7 @@ namespace Belsarel.VI.App.Common
                         break;
                     }
                 }
-                catch (FileLoadException e) // There may be cases where you encounter a FileLoadException when adjusting the read timing of the file written on the python
+                catch (IOException e) // There may be cases where you encounter a FileLoadException when adjusting the read timing of the file written on the python
                 {
                     Core.Logging.LogManager.Logger.Error("Exception occurred when loading training progress.", e, showUI: false);
                     // Waits half a second before retrying; at most 11 attempts are made, after

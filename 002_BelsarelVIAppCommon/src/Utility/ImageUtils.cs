@@ -146,7 +146,7 @@ namespace Belsarel.VI.App.Common.Utility
 
         return new ImageInformation(image.Width, image.Height, channel, bitDepth, (ExifOrientation)orientationValue);
       }
-      catch (System.ArgumentException)
+      catch (System.Exception ex) when (ex is System.ArgumentException || ex is System.OutOfMemoryException)
       {
         using OpenCvImage image = new OpenCvImage(path);
         return new ImageInformation(image.Width, image.Height, image.ChannelNum, image.ElemSize1 * 8, ExifOrientation.None);
@@ -161,7 +161,7 @@ namespace Belsarel.VI.App.Common.Utility
         {
           return true;
         }
-      }catch(System.ArgumentException)
+      }catch(System.Exception ex) when (ex is System.ArgumentException || ex is System.OutOfMemoryException)
       {
         using (OpenCvImage image = new OpenCvImage(path))
         {

@@ -173,6 +173,11 @@ namespace Belsarel.VI.Core.Engine
                                                 // 从 (0, 0) 开始，粘贴全部 ScoreMap。
                                                 PasteSplitScoreMap(scoreImgs[className], splitOutput.ScoreMaps[className], image.Value, overlapPitch);
                                             }
+                                            // 释放切图结果。
+                                            foreach (var scoreMap in splitOutput.ScoreMaps.Values)
+                                            {
+                                                scoreMap.Dispose();
+                                            }
                                         });
                                     }
                                     finally
@@ -191,7 +196,7 @@ namespace Belsarel.VI.Core.Engine
                                 finally
                                 {
                                     // 释放切图。
-                                    foreach (var image in dict)
+                                    foreach (var image in splitImages)
                                     {
                                         image.Key.Dispose();
                                     }

@@ -26,7 +26,7 @@ public class LibTorchImageSegmenter : ImageSegmenter
         {
             // Scales the predictable size by the share of usable memory. With no PredictableSize
             // set and 20000 usable, the ratio is 20000/10000 = 2, giving 4096.
-            var ratio = (double)UsableMemory / (PredictableSize ?? DefaultpPredictableSizeMemory);
+            var ratio = (double)UsableMemory / DefaultpPredictableSizeMemory;
             // The result is rounded down to a multiple of 32, so 2000 becomes 1984. A ratio small
             // enough gives 0.
             return (int)((PredictableSize ?? DefaultPredictableSize) * ratio) / ModelInputSizeMultiple * ModelInputSizeMultiple;

@@ -201,6 +201,7 @@ public class PythonImageTextDetector : PythonImagePredictor
         // Any previous second service is disposed before deciding whether a new one is needed, so
         // a reload with re-reading off leaves none.
         _textPrediticonService?.Dispose();
+        _textPrediticonService = null;
         
         if (!_isRePredictionEnglish)
         {

@@ -70,6 +70,13 @@ namespace Belsarel.VI.Core.Imaging.Basler
 
     public void Initialize()
     {
+      // Devices from an earlier call use the old handle, so they are disposed before it is released.
+      foreach (var device in Devices)
+      {
+        device?.Dispose();
+      }
+      Devices.Clear();
+
       // Releases a handle from an earlier call so that calling Initialize again does not leak it.
       DespoilNative();
 

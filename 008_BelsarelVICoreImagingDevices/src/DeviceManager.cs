@@ -205,6 +205,17 @@ namespace Belsarel.VI.Core.Imaging.Devices
 			catch
 			{
 			}
+			if (_devices != null)
+			{
+				foreach (IImagingDevice oldDevice in _devices.Except(devices))
+				{
+					if (oldDevice != null && oldDevice.IsStartedCapturing)
+					{
+						oldDevice.StopCapturing();
+					}
+					oldDevice?.Dispose();
+				}
+			}
 			_devices = devices;
 		}
 

@@ -213,6 +213,11 @@ namespace Belsarel.VI.Core.Imaging.FileSystem
             // Runs before members are filled in, so the Timeout field still gets a default when
             // the serialized data has none.
             this.Timeout = defaultTimeout;
+            this.name = DefaultName;
+            this.searchPattern = DefaultMask;
+            this.archivePath = "";
+            this.archiveDirectoryNamePrefix = DefaultArchiveDirectoryNamePrefix;
+            this.archiveFilesPerDirectory = defaultArchiveFilesPerDirectory;
         }
     }
 }

@@ -14,11 +14,13 @@ namespace Belsarel.VI.Core.Prediction.Image.Comparison.ROI
         /// <summary>
         /// 比較処理するときのスケール値
         /// </summary>
+        [DataMember]
         public double Scale { get; set; }
 
         /// <summary>
         /// 比較処理するときのオフセット値
         /// </summary>
+        [DataMember]
         public double? Offset { get; set; }
 
     }

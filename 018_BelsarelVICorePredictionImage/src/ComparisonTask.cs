@@ -92,7 +92,7 @@ namespace Belsarel.VI.Core.Prediction.Image
                     // later steps.
                     preprocessingImageBuffers.AddRange(preprocessingImageBufferList
                         .Where(a => a != null)
-                        .Select(a => new ProcessingImageBuffer(a.Image.Clone(), true)
+                        .Select(a => new ProcessingImageBuffer(a.Image?.Clone(), true)
                         {
                             BoundingBox = new BoundingBox()
                             {

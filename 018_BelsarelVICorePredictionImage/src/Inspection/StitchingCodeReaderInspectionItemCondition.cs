@@ -80,8 +80,8 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
             if( output is not StitchingCodeReaderTaskOutput codeReaderOutput ) {
                 throw new InvalidOperationException( nameof( output ) );
             }
-            // The output Id is not set here, unlike the text conditions.
-            var itemOutput = new StitchingCodeReaderInspectionItemConditionOutput();
+            // The output Id is set from this condition, as in the text conditions.
+            var itemOutput = new StitchingCodeReaderInspectionItemConditionOutput() { Id = this.Id };
             var detailOutputs = new List<INamedScoredTextBoundingBox>();
             foreach( var detailOutput in codeReaderOutput.Items ) {
                 if( detailOutput.Text == null ) {

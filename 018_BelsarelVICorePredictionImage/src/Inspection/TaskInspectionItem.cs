@@ -122,11 +122,10 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 			Profiler.End(evaluateID);
 
 			// Segmentation merging runs only when the first output is segmentation-based; later
-			// outputs that are not become null in the cast below, so mixed lists must start with a
-			// segmentation condition or be avoided.
+			// outputs that are not are left out of the merge.
 			if (conditionOutputs.Any() && conditionOutputs[0] is SegmentationInspectionItemConditionOutputBase)
 			{
-				var conditionOutputsSeg = conditionOutputs.Select(x => x as SegmentationInspectionItemConditionOutputBase).ToList();
+				var conditionOutputsSeg = conditionOutputs.OfType<SegmentationInspectionItemConditionOutputBase>().ToList();
 				var conditionOutputsSegTrees = new System.Collections.Generic.List<System.Collections.Generic.List<SegmentationInspectionItemConditionOutputBase>>() { new System.Collections.Generic.List<SegmentationInspectionItemConditionOutputBase>() };
 				int currentClauseIndex = 0;
 				foreach (var conditionOutput in conditionOutputsSeg)
@@ -181,11 +180,12 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 				}
 			}
 
-			// Results after the last defined operator are ANDed into the running value. With no
-			// conditions the verdict stays false and the default is returned.
+			// Results after the last defined operator are ANDed into the running value; if no
+			// operator was defined, they alone decide. With no conditions the verdict stays false
+			// and the default is returned.
 			if (logicalMatchedClauses.Any())
 			{
-				isLastMatched = LogicalOperator.And.Evaluate(isLastMatched, !logicalMatchedClauses.Any(x => x == false));
+				isLastMatched = (logicalMatchedClauses.Count == conditionOutputs.Count ? LogicalOperator.Or : LogicalOperator.And).Evaluate(isLastMatched, !logicalMatchedClauses.Any(x => x == false));
 			}
 
 			result.ConditionOutputs = conditionOutputs;
@@ -238,10 +238,11 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 					var condition = Conditions.FirstOrDefault(x => x.Id == output.Id) as SegmentationInspectionItemConditionBase;
 					// Each condition filters the whole running total, so area, width and height
 					// limits of all conditions in the group apply cumulatively.
+					var prevTotalBlobs = totalBlobs;
 					totalBlobs = __IntersectIfAnd(totalBlobs, prevCondition, condition, output.Blobs) as System.Collections.Generic.List<IBlob>;
 					if (output is ShapeExtractionInspectionItemConditionOutput shapeExtractionOutput)
 					{
-						totalContourOutputs = __IntersectContourIfAnd(totalBlobs, totalContourOutputs, prevCondition, condition, shapeExtractionOutput.ContourOutputs) as System.Collections.Generic.List<ContourOutput>;
+						totalContourOutputs = __IntersectContourIfAnd(prevTotalBlobs, totalContourOutputs, prevCondition, condition, shapeExtractionOutput.ContourOutputs) as System.Collections.Generic.List<ContourOutput>;
 					}
 
 					prevCondition = condition;
@@ -341,8 +342,8 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 		{
 			var prevTotalContourOutputsFiltered = new System.Collections.Generic.List<ContourOutput>();
 			// Contours pair with blobs by position, so both lists must stay in the same order; Zip
-			// stops at the shorter list. The blobs passed here were already filtered by this
-			// condition, so the index pairing can drift from the contour list.
+			// stops at the shorter list. The blobs passed here are the totals before this
+			// condition's filter, so they pair by index with the contour list.
 			foreach (var (blob, contourOutput) in filteredTotalBlobs.Zip(prevTotalContourOutputs, (blob, contourOutput) => (blob, contourOutput)))
 			{
 				if (condition.AreaOperator.HasValue)

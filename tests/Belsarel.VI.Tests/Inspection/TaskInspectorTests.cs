@@ -150,7 +150,8 @@ public class TaskInspectorTests
     }
 
     [Theory]
-    // Each condition joins the running verdict with its operator; Undefined conditions are ANDed into the next one.
+    // Each condition joins the running verdict with its operator; Undefined conditions are ANDed into the next one,
+    // and with no operator at all the conditions alone decide.
     [InlineData("Or:T", "NG")]
     [InlineData("Or:F", "OK")]
     [InlineData("Or:T,And:F", "OK")]
@@ -159,6 +160,7 @@ public class TaskInspectorTests
     [InlineData("Or:F,Undefined:T,Or:T", "NG")]
     [InlineData("Or:F,Undefined:F,Or:T", "OK")]
     [InlineData("Or:T,Undefined:F", "OK")]
+    [InlineData("Undefined:T", "NG")]
     public void ConditionsChainWithTheirLogicalOperators(string chain, string expected)
     {
         var conditions = chain.Split(',').Select(c => c.Split(':')).Select(c => (ITaskInspectionItemCondition)new ClassificationInspectionItemCondition
@@ -183,5 +185,23 @@ public class TaskInspectorTests
 
         Assert.Equal("OK", inspector.Evaluate(Segmentation(wideAndSquare)).TotalResult);
         Assert.Equal("NG", inspector.Evaluate(Segmentation(square)).TotalResult);
+    }
+
+    [Fact]
+    public void ShapeConditionsJoinedByAndKeepTheContoursOfTheBlobsTheyKeep()
+    {
+        var item = new TaskInspectionItem();
+        item.AppendCondition(new ShapeExtractionInspectionItemCondition { WidthOperator = ComparisonSizeLimitedOperator.GreatEqual, Width = 10, LogicalOperator = LogicalOperator.Or });
+        item.AppendCondition(new ShapeExtractionInspectionItemCondition { AreaOperator = ComparisonSizeLimitedOperator.GreatEqual, Area = 100, LogicalOperator = LogicalOperator.And });
+        // The wide thin blob (30x3) meets only the first condition, the square (12x12 at x 60) both.
+        using var image = Draw(255, new Rectangle(5, 5, 30, 3), new Rectangle(60, 30, 12, 12));
+        var shapes = new ShapeExtractionTaskOutput { Name = "shape" };
+        // Blobs and contours pair by position, both from the top.
+        shapes.Regions.Add(new ShapeExtractionRegionOutput { Blobs = image.GetConnectedComponetBlobs(0.5).ToList(), ContourOutputs = image.CreateContours().Select(c => new ContourOutput(c)).OrderBy(c => c.Points.Min(p => p.Y)).ToList() });
+
+        var output = (ShapeExtractionInspectionItemConditionOutput)item.Evaluate(shapes, "OK").ConditionOutputs[1];
+
+        Assert.Equal(144, Assert.Single(output.TotalConditionBlobs).Area);
+        Assert.All(Assert.Single(output.TotalConditionContourOutputs).Points, p => Assert.InRange(p.X, 60, 72));
     }
 }

@@ -87,11 +87,8 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
             }
             set
             {
-                // Unlike the upper operator and the text detection condition, null is rejected
-                // here, so the lower check cannot be turned off through this setter; deserialized
-                // data can still leave it null.
-                if (value == null
-                    || value == ComparisonSizeLimitedOperator.Equal
+                // Equal and NotEqual are rejected; null turns the lower check off.
+                if (value == ComparisonSizeLimitedOperator.Equal
                     || value == ComparisonSizeLimitedOperator.NotEqual)
                 {
                     throw new NotSupportedException();
@@ -136,9 +133,9 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
             }
             set
             {
-                // Strict Greater and Less are rejected; null turns the upper check off.
+                // Greater and GreatEqual are rejected; null turns the upper check off.
                 if (value == ComparisonSizeLimitedOperator.Greater
-                    || value == ComparisonSizeLimitedOperator.Less)
+                    || value == ComparisonSizeLimitedOperator.GreatEqual)
                 {
                     throw new NotSupportedException();
                 }

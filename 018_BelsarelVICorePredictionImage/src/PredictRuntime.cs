@@ -806,6 +806,10 @@ namespace Belsarel.VI.Core.Prediction.Image
 
         internal static void DisposeAllTask(IEnumerable<IImageProcessingTask> imageProcessingList)
         {
+            if (imageProcessingList == null)
+            {
+                return;
+            }
             foreach (var child in imageProcessingList)
             {
                 DisposeAllTask(child.Children);

@@ -144,7 +144,7 @@ public class CropClassifiedRectProcessor : CropProcessor
                 }
                 // A crop is made only when the best class is one of the configured names; a null
                 // best class produces an empty result.
-                if (outputData.BestClassName != null && ClassNames.Contains(outputData.BestClassName))
+                if (outputData.BestClassName != null && ClassNames?.Contains(outputData.BestClassName) == true)
                 {
                     BoundingBox temp = new()
                     {

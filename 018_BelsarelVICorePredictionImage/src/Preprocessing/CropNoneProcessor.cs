@@ -48,7 +48,7 @@ public class CropNoneProcessor : CropProcessor
                 originalImage.FastCrop(imageBuffer.BoundingBox);
             return new List<ProcessingImageBuffer>()
             {
-                new(decodedImage, imageBuffer.DisposableImage)
+                new(decodedImage, true)
                 {
                     BoundingBox = new BoundingBox()
                     {

@@ -113,11 +113,10 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
             else
             {
                 // Contained ROIs on an unrotated buffer are cut from the buffer's own image. Their
-                // boxes stay in buffer-local coordinates, unlike the other branches.
+                // boxes are translated into original-image coordinates, like the other branches.
                 if (isContain && imageBuffer.BoundingBox.Angle == 0.0)
                 {
-                    return rois.Select(a => new BoundingBox { Rect = a, Angle = 0.0 })
-                        .ToDictionary(a => imageBuffer.Image.Crop(a.Rect), b => (IBoundingBox)b);
+                    return rois.ToDictionary(a => imageBuffer.Image.Crop(a), b => (IBoundingBox)new BoundingBox { Rect = new Rectangle(b.X + imageBuffer.BoundingBox.Rect.X, b.Y + imageBuffer.BoundingBox.Rect.Y, b.Width, b.Height), Angle = 0.0 });
                 }
 
                 using (var cropImage = CreateCropImage(originalImage, imageBuffer, imageBuffer.BoundingBox, out _))
@@ -830,11 +829,16 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
                 var x = boundingBox.X - imageBuffer.BoundingBox.X;
                 var y = boundingBox.Y - imageBuffer.BoundingBox.Y;
 
-                var boundBoundingBox = new BoundingBox
+                IBoundingBox boundBoundingBox = new BoundingBox
                 {
                     Rect = new Rectangle(x, y, boundingBox.Width, boundingBox.Height),
                     Angle = boundingBox.Angle,
                 };
+
+                if (imageBuffer.BoundingBox.Angle != 0.0)
+                {
+                    boundBoundingBox = imageBuffer.BoundingBox.ProjectBoundingBox(boundingBox);
+                }
 
                 var cropMaskImage = imageBuffer.MaskImage.FastCrop(boundBoundingBox);
 

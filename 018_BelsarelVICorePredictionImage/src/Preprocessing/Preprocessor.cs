@@ -141,11 +141,12 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
 								buffer?.Dispose();
 							}
 						}
-						if (processingImageBuffers != null)
+						if (processingImageBuffers != null && !ReferenceEquals(processingImageBuffers, cropImageBuffers))
 						{
 							foreach (ProcessingImageBuffer buffer in processingImageBuffers)
 							{
-								buffer?.Dispose();
+								if (!ReferenceEquals(buffer, imageBuffer))
+									buffer?.Dispose();
 							}
 						}
 						throw;

@@ -117,6 +117,21 @@ public class PreprocessingTests
     }
 
     [Fact]
+    public void AFailedMaskLeavesTheCallersBufferWhole()
+    {
+        using var original = Draw(60, 200);
+        using var scoreMap = Draw(0, 255);
+        var output = new ImageSegmenterOutput { ScoreMaps = new Dictionary<string, IImage> { ["other"] = scoreMap } };
+        var root = new ProcessingImageBuffer(original, false) { BoundingBox = new BoundingBox { Rect = new Rectangle(0, 0, 200, 120) }, Output = output };
+
+        // The parent's output has no score map for the mask's class.
+        Assert.Throws<KeyNotFoundException>(() => new Preprocessor(new MaskSegmentedProcessor(false) { ClassName = "defect" }, null).PreprocessImage(original, [root]));
+
+        Assert.Same(output, root.Output);
+        Assert.Equal(255, At(scoreMap, 21, 31));
+    }
+
+    [Fact]
     public void PredictTaskReleasesItsFixedMaskWhenDisposed()
     {
         var maskFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");

@@ -55,8 +55,8 @@ public class ScriptTask
     /// <summary>
     public ScriptTask()
     {
-        // Created here so Inspector is never null on a constructed instance; Clone later shares
-        // this same object rather than copying it.
+        // Created here so Inspector is never null on a constructed instance; Clone gives the copy
+        // its own new object.
         this.Inspector = new VI.Core.Prediction.Image.Inspection.ScriptTaskInspector();
     }
     #endregion
@@ -263,14 +263,14 @@ public class ScriptTask
     /// <summary>
     public ScriptTask Clone()
     {
-        // The clone shares the same Inspector instance and does not copy the compiled Script, so
-        // it must call Create again before IsExecutable is true.
+        // The clone gets its own Inspector instance with the same parameter type and does not
+        // copy the compiled Script, so it must call Create again before IsExecutable is true.
         return new ScriptTask()
         {
             Name       = this.Name,
             UseScript  = this.UseScript,
             ScriptPath = this.ScriptPath,
-            Inspector  = this.Inspector
+            Inspector  = new VI.Core.Prediction.Image.Inspection.ScriptTaskInspector() { ScriptParameterType = this.Inspector.ScriptParameterType }
         };
     }
     #endregion

@@ -86,7 +86,7 @@ namespace Beltevio.StApiDotNET
         protected unsafe virtual void Dispose(bool disposing)
         {
             // Only one branch runs per call. The explicit Dispose path calls
-            // DisposeManagedResources and not ReleaseNativeResources. The finalizer path calls
+            // DisposeManagedResources and then ReleaseNativeResources. The finalizer path calls
             // only ReleaseNativeResources.
             if (disposing)
             {
@@ -94,6 +94,7 @@ namespace Beltevio.StApiDotNET
                 // dispose to dispose of native resources even if there are
                 // managed object references.
                 DisposeManagedResources();
+                ReleaseNativeResources();
             }
             else
             {

@@ -30,7 +30,9 @@ namespace Belsarel.VI.Core.Imaging.Keyence
                 // KGL初期化
                 KglSystem.initialize();
 
-                // Releases any system from an earlier Initialize call before replacing it.
+                // Releases any system from an earlier Initialize call before replacing it; its
+                // devices use it, so they are released first.
+                ReleaseResources();
                 _kglSystem?.Dispose();
                 _kglSystem = new KglSystem();
 

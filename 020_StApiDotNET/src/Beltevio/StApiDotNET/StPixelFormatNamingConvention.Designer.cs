@@ -7,7 +7,7 @@ namespace Beltevio.StApiDotNET
     #region Public Enumerations
 
     #region enum eStPixelComponent
-#if false // StEnums.cs holds the eStPixelComponent that is built (Module1.3.cs needs its _POL_ members)
+#if false // StEnums.cs holds the eStPixelComponent that is built (Module1.PixelComponentToManaged.cs needs its _POL_ members)
 
     /// To use this conversation type of an enum use a cast to (eStPixelComponent).
     public enum eStPixelComponent :

@@ -28,7 +28,7 @@ private static readonly uint[,] VendorPixelFormatRanges = new uint[,]
 /// input.
 /// </summary>
 internal static StApi.EStPixelFormatNamingConvention_t
-  Enum1to2(Beltevio.StApiDotNET.eStPixelFormatNamingConvention pixelFormatNamingConvention)
+  Convert(Beltevio.StApiDotNET.eStPixelFormatNamingConvention pixelFormatNamingConvention)
   {
   // Each named case maps by member name rather than by number, so these cases stay correct even if
   // the numeric codes of a standard format differ between the two enumerations. A standard format

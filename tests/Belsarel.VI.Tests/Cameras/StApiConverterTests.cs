@@ -17,7 +17,7 @@ public class StApiConverterTests
     [InlineData(eStPixelFormatNamingConvention.Pol1BayerRGXY8)]
     public void PixelFormatConvertedBothWaysKeepsItsName(eStPixelFormatNamingConvention format)
     {
-        var native = Module1.Enum1to2(format);
+        var native = Module1.Convert(format);
 
         Assert.Equal(format.ToString(), Module1.StPixelFormatNamingConventionToEStPixelFormatNamingConvention(native).ToString());
     }

@@ -68,77 +68,77 @@ namespace Belsarel.VI.Core.Imaging.Devices
 			}
 			try
 			{
-				NikonImagingDevice nikonImagingDevice2 = new NikonImagingDevice(new NikonImagingDeviceConfig(ModelType.D5600));
-				if (nikonImagingDevice2 != null)
+				NikonImagingDevice nikonImagingDevice = new NikonImagingDevice(new NikonImagingDeviceConfig(ModelType.D5600));
+				if (nikonImagingDevice != null)
 				{
-					devices.Add(nikonImagingDevice2);
+					devices.Add(nikonImagingDevice);
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Nikon KM2", ex2);
+				LogManager.Logger.Warning("Failed to initialize Nikon KM2", ex);
 			}
 			try
 			{
-				NikonImagingDevice nikonImagingDevice3 = new NikonImagingDevice(new NikonImagingDeviceConfig(ModelType.D6));
-				if (nikonImagingDevice3 != null)
+				NikonImagingDevice nikonImagingDevice = new NikonImagingDevice(new NikonImagingDeviceConfig(ModelType.D6));
+				if (nikonImagingDevice != null)
 				{
-					devices.Add(nikonImagingDevice3);
+					devices.Add(nikonImagingDevice);
 				}
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Nikon KM3", ex3);
+				LogManager.Logger.Warning("Failed to initialize Nikon KM3", ex);
 			}
 			try
 			{
 				devices.AddRange(InitializeUniQuickDevice());
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Omron UniQuick device", ex4);
+				LogManager.Logger.Warning("Failed to initialize Omron UniQuick device", ex);
 			}
 			try
 			{
 				_keyenceDevice?.Dispose();
 				_keyenceDevice = new KeyenceImagingDeviceManager();
 				_keyenceDevice.Initialize();
-				foreach (IImagingDevice device2 in _keyenceDevice.Devices)
+				foreach (IImagingDevice keyenceDevice in _keyenceDevice.Devices)
 				{
-					devices.Add(device2);
+					devices.Add(keyenceDevice);
 				}
 			}
-			catch (Exception ex5)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Keyence device", ex5);
+				LogManager.Logger.Warning("Failed to initialize Keyence device", ex);
 			}
 			try
 			{
 				_baslerDevice?.Dispose();
 				_baslerDevice = new BaslerImagingDeviceManager();
 				_baslerDevice.Initialize();
-				foreach (BaslerImagingDevice device3 in _baslerDevice.Devices)
+				foreach (BaslerImagingDevice baslerDevice in _baslerDevice.Devices)
 				{
-					devices.Add(device3);
+					devices.Add(baslerDevice);
 				}
 			}
-			catch (Exception ex6)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Basler devices", ex6);
+				LogManager.Logger.Warning("Failed to initialize Basler devices", ex);
 			}
 			try
 			{
 				_toshibaTeliDevice?.Dispose();
 				_toshibaTeliDevice = new ToshibaTeliImagingDeviceManager();
 				_toshibaTeliDevice.Initialize();
-				foreach (ToshibaTeliImagingDevice device4 in _toshibaTeliDevice.Devices)
+				foreach (ToshibaTeliImagingDevice toshibaTeliDevice in _toshibaTeliDevice.Devices)
 				{
-					devices.Add(device4);
+					devices.Add(toshibaTeliDevice);
 				}
 			}
-			catch (Exception ex7)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Toshiba TELI devices", ex7);
+				LogManager.Logger.Warning("Failed to initialize Toshiba TELI devices", ex);
 			}
 			try
 			{
@@ -150,48 +150,46 @@ namespace Belsarel.VI.Core.Imaging.Devices
 					devices.Add(availableDevice);
 				}
 			}
-			catch (Exception ex8)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Sony devices", ex8);
+				LogManager.Logger.Warning("Failed to initialize Sony devices", ex);
 			}
 			try
 			{
 				// Folder configs are added in reverse of their given order. With no configs, or
 				// none of folder type, one default folder device is added instead.
-				IEnumerable<FolderImagingDeviceConfig> enumerable = imagingDeviceConfigs?.Where((IImagingDeviceConfig c) => c is FolderImagingDeviceConfig)?.Cast<FolderImagingDeviceConfig>()?.Reverse();
-				IEnumerable<FolderImagingDeviceConfig> enumerable2 = enumerable;
-				if (enumerable2 != null && enumerable2.Any())
+				IEnumerable<FolderImagingDeviceConfig> folderConfigs = imagingDeviceConfigs?.Where((IImagingDeviceConfig c) => c is FolderImagingDeviceConfig)?.Cast<FolderImagingDeviceConfig>()?.Reverse();
+				if (folderConfigs != null && folderConfigs.Any())
 				{
-					foreach (FolderImagingDeviceConfig item in enumerable2)
+					foreach (FolderImagingDeviceConfig folderConfig in folderConfigs)
 					{
-						devices.Add(new FolderImagingDevice(item));
+						devices.Add(new FolderImagingDevice(folderConfig));
 					}
 				}
-				if (enumerable2 == null || !enumerable2.Any())
+				if (folderConfigs == null || !folderConfigs.Any())
 				{
 					devices.Add(new FolderImagingDevice(new FolderImagingDeviceConfig()));
 				}
 			}
-			catch (Exception ex9)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Folder ImagingDevice.", ex9);
+				LogManager.Logger.Warning("Failed to initialize Folder ImagingDevice.", ex);
 			}
 			try
 			{
 				// Unlike folders, plug-in sources get no default when no config is given.
-				IEnumerable<PluginImagingDeviceConfig> enumerable3 = imagingDeviceConfigs?.Where((IImagingDeviceConfig c) => c is PluginImagingDeviceConfig)?.Cast<PluginImagingDeviceConfig>()?.Reverse();
-				IEnumerable<PluginImagingDeviceConfig> enumerable4 = enumerable3;
-				if (enumerable4 != null && enumerable4.Any())
+				IEnumerable<PluginImagingDeviceConfig> pluginConfigs = imagingDeviceConfigs?.Where((IImagingDeviceConfig c) => c is PluginImagingDeviceConfig)?.Cast<PluginImagingDeviceConfig>()?.Reverse();
+				if (pluginConfigs != null && pluginConfigs.Any())
 				{
-					foreach (PluginImagingDeviceConfig item2 in enumerable4)
+					foreach (PluginImagingDeviceConfig pluginConfig in pluginConfigs)
 					{
-						devices.Add(new PluginImagingDevice(item2, AppData.GetRealAppDataDirectoryPath(AppData.AppDataDirectoryPath)));
+						devices.Add(new PluginImagingDevice(pluginConfig, AppData.GetRealAppDataDirectoryPath(AppData.AppDataDirectoryPath)));
 					}
 				}
 			}
-			catch (Exception ex10)
+			catch (Exception ex)
 			{
-				LogManager.Logger.Warning("Failed to initialize Plugin ImagingDevice.", ex10);
+				LogManager.Logger.Warning("Failed to initialize Plugin ImagingDevice.", ex);
 			}
 			// Add-in failures are ignored; devices already yielded before a failure stay in the
 			// list.
@@ -233,38 +231,37 @@ namespace Belsarel.VI.Core.Imaging.Devices
 				Environment.GetEnvironmentVariable("path", EnvironmentVariableTarget.User),
 				Environment.GetEnvironmentVariable("path", EnvironmentVariableTarget.Machine)
 			};
-			foreach (string text in environmentVariables)
+			foreach (string pathVariable in environmentVariables)
 			{
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(pathVariable))
 				{
 					continue;
 				}
-				string[] array = text.Split(';');
-				foreach (string text2 in array)
+				foreach (string directory in pathVariable.Split(';'))
 				{
-					if (string.IsNullOrEmpty(text2) || !Directory.Exists(text2))
+					if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
 					{
 						continue;
 					}
-					string text3 = Path.Combine(text2, "BelsarelCustom.dll");
-					if (loadedPaths.Contains(text3) || !File.Exists(text3))
+					string dllPath = Path.Combine(directory, "BelsarelCustom.dll");
+					if (loadedPaths.Contains(dllPath) || !File.Exists(dllPath))
 					{
 						continue;
 					}
-					object obj = Activator.CreateInstance(Assembly.LoadFile(text3).GetExportedTypes()
+					object customImagingDevice = Activator.CreateInstance(Assembly.LoadFile(dllPath).GetExportedTypes()
 						.Where((Type t) => t.Name == "CustomImagingDevice")
 						.FirstOrDefault());
 					// A null or non-IImagingDevice result is skipped and its path is not recorded.
-					if (obj?.GetType()?.GetMethod("CreateImagingDevice")?.Invoke(obj, new object[1]
+					if (customImagingDevice?.GetType()?.GetMethod("CreateImagingDevice")?.Invoke(customImagingDevice, new object[1]
 					{
-						text2
+						directory
 					}) is IImagingDevice result)
 					{
 						yield return result;
 						LogManager.Logger.Debug("Loaded.");
-						// Recorded only after the consumer asks for the next item, so a directory
+						// Recorded only after the consumer asks for the next folderConfig, so a directory
 						// listed in both the user and machine PATH still yields one device.
-						loadedPaths.Add(text3);
+						loadedPaths.Add(dllPath);
 					}
 				}
 			}

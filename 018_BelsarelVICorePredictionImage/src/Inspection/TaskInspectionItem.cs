@@ -153,7 +153,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 				{
 					// This rewrites Result and TotalResult on the segmentation outputs before the
 					// loop below reads them, so the merge must stay ahead of the logic pass.
-					__Evaluate(conditionOutputsSegTree);
+					EvaluateGroup(conditionOutputsSegTree);
 				}
 			}
 
@@ -202,7 +202,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 			return result;
 		}
 
-		private void __Evaluate(System.Collections.Generic.IReadOnlyList<SegmentationInspectionItemConditionOutputBase> outputs)
+		private void EvaluateGroup(System.Collections.Generic.IReadOnlyList<SegmentationInspectionItemConditionOutputBase> outputs)
 		{
 			if (outputs.Count == 1)
 			{
@@ -239,10 +239,10 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 					// Each condition filters the whole running total, so area, width and height
 					// limits of all conditions in the group apply cumulatively.
 					var prevTotalBlobs = totalBlobs;
-					totalBlobs = __IntersectIfAnd(totalBlobs, prevCondition, condition, output.Blobs) as System.Collections.Generic.List<IBlob>;
+					totalBlobs = IntersectIfAnd(totalBlobs, prevCondition, condition, output.Blobs) as System.Collections.Generic.List<IBlob>;
 					if (output is ShapeExtractionInspectionItemConditionOutput shapeExtractionOutput)
 					{
-						totalContourOutputs = __IntersectContourIfAnd(prevTotalBlobs, totalContourOutputs, prevCondition, condition, shapeExtractionOutput.ContourOutputs) as System.Collections.Generic.List<ContourOutput>;
+						totalContourOutputs = IntersectContourIfAnd(prevTotalBlobs, totalContourOutputs, prevCondition, condition, shapeExtractionOutput.ContourOutputs) as System.Collections.Generic.List<ContourOutput>;
 					}
 
 					prevCondition = condition;
@@ -297,7 +297,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 			}
 		}
 
-		private static System.Collections.Generic.IReadOnlyList<IBlob> __IntersectIfAnd(System.Collections.Generic.IReadOnlyList<IBlob> prevTotalBlobs, SegmentationInspectionItemConditionBase prevCondition, SegmentationInspectionItemConditionBase condition, System.Collections.Generic.IReadOnlyCollection<IBlob> localBlobs)
+		private static System.Collections.Generic.IReadOnlyList<IBlob> IntersectIfAnd(System.Collections.Generic.IReadOnlyList<IBlob> prevTotalBlobs, SegmentationInspectionItemConditionBase prevCondition, SegmentationInspectionItemConditionBase condition, System.Collections.Generic.IReadOnlyCollection<IBlob> localBlobs)
 		{
 			// A fresh copy is filtered so the caller's list is never modified.
 			var prevTotalBlobsFiltered = new System.Collections.Generic.List<IBlob>(prevTotalBlobs);
@@ -338,13 +338,13 @@ namespace Belsarel.VI.Core.Prediction.Image.Inspection
 			return prevTotalBlobsFiltered;
 		}
 
-		private static System.Collections.Generic.IReadOnlyList<ContourOutput> __IntersectContourIfAnd(System.Collections.Generic.IReadOnlyList<IBlob> filteredTotalBlobs, System.Collections.Generic.IReadOnlyList<ContourOutput> prevTotalContourOutputs, SegmentationInspectionItemConditionBase prevCondition, SegmentationInspectionItemConditionBase condition, System.Collections.Generic.IReadOnlyCollection<ContourOutput> localContourOutputs)
+		private static System.Collections.Generic.IReadOnlyList<ContourOutput> IntersectContourIfAnd(System.Collections.Generic.IReadOnlyList<IBlob> prevTotalBlobs, System.Collections.Generic.IReadOnlyList<ContourOutput> prevTotalContourOutputs, SegmentationInspectionItemConditionBase prevCondition, SegmentationInspectionItemConditionBase condition, System.Collections.Generic.IReadOnlyCollection<ContourOutput> localContourOutputs)
 		{
 			var prevTotalContourOutputsFiltered = new System.Collections.Generic.List<ContourOutput>();
 			// Contours pair with blobs by position, so both lists must stay in the same order; Zip
 			// stops at the shorter list. The blobs passed here are the totals before this
 			// condition's filter, so they pair by index with the contour list.
-			foreach (var (blob, contourOutput) in filteredTotalBlobs.Zip(prevTotalContourOutputs, (blob, contourOutput) => (blob, contourOutput)))
+			foreach (var (blob, contourOutput) in prevTotalBlobs.Zip(prevTotalContourOutputs, (blob, contourOutput) => (blob, contourOutput)))
 			{
 				if (condition.AreaOperator.HasValue)
 				{

@@ -78,7 +78,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
       Devices.Clear();
 
       // Releases a handle from an earlier call so that calling Initialize again does not leak it.
-      DespoilNative();
+      ReleaseNative();
 
       m_NativeDevice = DeviceManagerNative.DeviceManager_Create();
 
@@ -95,7 +95,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
       RefreshNativeDevices();
     }
 
-    private void DespoilNative()
+    private void ReleaseNative()
     {
       if (m_NativeDevice != IntPtr.Zero)
       {
@@ -144,7 +144,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
 
         // Runs only after the devices are disposed, because they use the handle released here. It
         // also runs when disposing is false.
-        DespoilNative();
+        ReleaseNative();
 
         m_IsDisposed = true;
       }

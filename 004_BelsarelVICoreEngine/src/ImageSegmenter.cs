@@ -147,7 +147,6 @@ namespace Belsarel.VI.Core.Engine
                                 LogManager.Logger.Debug(Properties.Resources.Log_MergingSplitInput, null);
 
                                 // 计算分割图。
-                                Dictionary<ImageSegmenterOutput, Rectangle> dict = [];
                                 try
                                 {
                                     // 计算结果图。

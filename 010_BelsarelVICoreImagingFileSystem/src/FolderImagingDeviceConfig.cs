@@ -167,7 +167,7 @@ namespace Belsarel.VI.Core.Imaging.FileSystem
         /// <summary>
         /// Initializes a new instance of the <see cref="T:Belsarel.VI.Core.Imaging.FileSystem.FolderImagingDeviceConfig"/> class.
         /// </summary>
-        public FolderImagingDeviceConfig() : base(500)
+        public FolderImagingDeviceConfig() : base(defaultTimeout)
         {
         }
 

@@ -783,7 +783,7 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
                     Angle = boundingBox01.Angle
                 };
 
-                return configImage.FastCrop(boundingBox01 as IBoundingBox);
+                return configImage.FastCrop(boundingBox01);
             }
 
             using var configImage01 = originalImage.Clone();

@@ -47,11 +47,11 @@ namespace Belsarel.VI.Core.Imaging.Nikon
         /// milliseconds.
         /// </summary>
         public NikonImagingDeviceConfig()
-            : base(5000)
+            : base(DefaultTimeout)
         {
         }
         public NikonImagingDeviceConfig(ModelType modelType)
-            : base(5000)
+            : base(DefaultTimeout)
         {
             ModelType = modelType;
             Name = modelType.ToString();

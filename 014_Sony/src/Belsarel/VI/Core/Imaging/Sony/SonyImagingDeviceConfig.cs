@@ -14,7 +14,7 @@ namespace Belsarel.VI.Core.Imaging.Sony
         /// wait; these apply to every new instance before any deserialised values.
         /// </summary>
         public SonyImagingDeviceConfig()
-            : base(5000)
+            : base(DefaultTimeout)
         {
             this.AutoFocusMinimumTime = 0;
             this.AutoFocusWaitTime = OperatingDurationOnFocus;

@@ -259,7 +259,7 @@ namespace Belsarel.VI.Core.Imaging.Devices
 					{
 						yield return result;
 						LogManager.Logger.Debug("Loaded.");
-						// Recorded only after the consumer asks for the next folderConfig, so a directory
+						// Recorded only after the consumer asks for the next item, so a directory
 						// listed in both the user and machine PATH still yields one device.
 						loadedPaths.Add(dllPath);
 					}

@@ -18,13 +18,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter GrayScaleHistogramRangeParameter {
             get => this._GrayScaleHistogramRangeParameter;
             set {
-                if(this._GrayScaleHistogramRangeParameter != null) {
-                    this._GrayScaleHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
-                }
+                this.ForwardHistogramRangeParameter(this._GrayScaleHistogramRangeParameter, value);
                 this._GrayScaleHistogramRangeParameter = value;
-                if(value != null) {
-                    value.Updated += this.UpdateHistogramRangeParameter;
-                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }

@@ -21,13 +21,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter HueHistogramRangeParameter {
             get => this._HueHistogramRangeParameter;
             set {
-                if(this._HueHistogramRangeParameter != null) {
-                    this._HueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
-                }
+                this.ForwardHistogramRangeParameter(this._HueHistogramRangeParameter, value);
                 this._HueHistogramRangeParameter = value;
-                if(value != null) {
-                    value.Updated += this.UpdateHistogramRangeParameter;
-                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -36,13 +31,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter SaturationHistogramRangeParameter {
             get => this._SaturationHistogramRangeParameter;
             set {
-                if(this._SaturationHistogramRangeParameter != null) {
-                    this._SaturationHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
-                }
+                this.ForwardHistogramRangeParameter(this._SaturationHistogramRangeParameter, value);
                 this._SaturationHistogramRangeParameter = value;
-                if(value != null) {
-                    value.Updated += this.UpdateHistogramRangeParameter;
-                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -51,13 +41,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter ValueHistogramRangeParameter {
             get => this._ValueHistogramRangeParameter;
             set {
-                if(this._ValueHistogramRangeParameter != null) {
-                    this._ValueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
-                }
+                this.ForwardHistogramRangeParameter(this._ValueHistogramRangeParameter, value);
                 this._ValueHistogramRangeParameter = value;
-                if(value != null) {
-                    value.Updated += this.UpdateHistogramRangeParameter;
-                }
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }

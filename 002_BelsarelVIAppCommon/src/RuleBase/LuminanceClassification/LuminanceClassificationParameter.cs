@@ -60,5 +60,17 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         protected void UpdateHistogramRangeParameter(object? sender, EventArgs args) {
             this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
         }
+
+        /// <summary>
+        /// Moves the forwarding subscription from a range to the one that replaces it.
+        /// </summary>
+        protected void ForwardHistogramRangeParameter(HistogramRangeParameter replaced, HistogramRangeParameter replacement) {
+            if(replaced != null) {
+                replaced.Updated -= this.UpdateHistogramRangeParameter;
+            }
+            if(replacement != null) {
+                replacement.Updated += this.UpdateHistogramRangeParameter;
+            }
+        }
     }
 }

@@ -21,9 +21,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter RedHistogramRangeParameter {
             get => this._RedHistogramRangeParameter;
             set {
-                if(this._RedHistogramRangeParameter != null) this._RedHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                this.ForwardHistogramRangeParameter(this._RedHistogramRangeParameter, value);
                 this._RedHistogramRangeParameter = value;
-                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -32,9 +31,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter GreenHistogramRangeParameter {
             get => this._GreenHistogramRangeParameter;
             set {
-                if(this._GreenHistogramRangeParameter != null) this._GreenHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                this.ForwardHistogramRangeParameter(this._GreenHistogramRangeParameter, value);
                 this._GreenHistogramRangeParameter = value;
-                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }
@@ -43,9 +41,8 @@ namespace Belsarel.VI.App.Common.RuleBase.LuminanceClassification {
         public HistogramRangeParameter BlueHistogramRangeParameter {
             get => this._BlueHistogramRangeParameter;
             set {
-                if(this._BlueHistogramRangeParameter != null) this._BlueHistogramRangeParameter.Updated -= this.UpdateHistogramRangeParameter;
+                this.ForwardHistogramRangeParameter(this._BlueHistogramRangeParameter, value);
                 this._BlueHistogramRangeParameter = value;
-                if(value != null) value.Updated += this.UpdateHistogramRangeParameter;
                 this.UpdateRuleBaseParameterEventArgs?.Invoke(this, new UpdateRuleBaseParameterEventArgs(this.RuleBaseType, this));
             }
         }

@@ -141,14 +141,6 @@ namespace Belsarel.VI.Core.Prediction.Image.Preprocessing
 								buffer?.Dispose();
 							}
 						}
-						if (processingImageBuffers != null && !ReferenceEquals(processingImageBuffers, cropImageBuffers))
-						{
-							foreach (ProcessingImageBuffer buffer in processingImageBuffers)
-							{
-								if (!ReferenceEquals(buffer, imageBuffer))
-									buffer?.Dispose();
-							}
-						}
 						throw;
 					}
 				}

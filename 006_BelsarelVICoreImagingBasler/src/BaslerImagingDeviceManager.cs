@@ -71,11 +71,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
     public void Initialize()
     {
       // Devices from an earlier call use the old handle, so they are disposed before it is released.
-      foreach (var device in Devices)
-      {
-        device?.Dispose();
-      }
-      Devices.Clear();
+      DisposeDevices();
 
       // Releases a handle from an earlier call so that calling Initialize again does not leak it.
       ReleaseNative();
@@ -93,6 +89,15 @@ namespace Belsarel.VI.Core.Imaging.Basler
       DeviceEnvironment.MergeEnvironmentPath(oldEnvironmentPath, newEnvironmentPath);
 
       RefreshNativeDevices();
+    }
+
+    private void DisposeDevices()
+    {
+      foreach (var device in Devices)
+      {
+        device?.Dispose();
+      }
+      Devices.Clear();
     }
 
     private void ReleaseNative()
@@ -135,11 +140,7 @@ namespace Belsarel.VI.Core.Imaging.Basler
       {
         if (disposing)
         {
-          foreach (var device in Devices)
-          {
-            device?.Dispose();
-          }
-          Devices.Clear();
+          DisposeDevices();
         }
 
         // Runs only after the devices are disposed, because they use the handle released here. It

@@ -16,7 +16,7 @@ public interface IFeatureDescriptor : IDisposable
     /// </summary>
     /// <param name="featureDescriptor">テンプレート側の記述子</param>
     /// <param name="isScaling">拡大縮小を許すか（falseなら回転と平行移動のみ）</param>
-    /// <param name="maxMatchPointCount">使う対応点の最大数（距離の小さい順）</param>
+    /// <param name="maxMatchPointCount">使う対応点の最大数（距離の小さい順）。0以下なら上限なし</param>
     /// <returns>写った領域。求まらなければnull</returns>
     IBoundingBox Matching(IFeatureDescriptor featureDescriptor, bool isScaling, int maxMatchPointCount);
 }

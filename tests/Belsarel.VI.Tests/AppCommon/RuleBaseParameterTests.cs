@@ -144,6 +144,7 @@ public class RuleBaseParameterTests
         Assert.Equal(Steps(parameters), Steps(BarcodeReaderParameterList.DataToParameter((BarcodeReaderDataList)parameters.CreateRuleBaseDataList(null))));
     }
 
+    /// <summary>The SIFT step keeps its default (unlimited) count of match points.</summary>
     [Fact]
     public void AlignmentListFindsTheTemplateFromTheTaskFiles()
     {
@@ -155,7 +156,7 @@ public class RuleBaseParameterTests
             Cv2.GaussianBlur(scene, scene, new OpenCvSharp.Size(5, 5), 0);
             var task = new TaskData { AlignmentTemplateImageFilePath = Path.Combine(dir, TaskData.AlignmentTemplateImageFileName) };
             using (var template = new Mat(scene, new Rect(60, 50, 100, 90))) Cv2.ImWrite(task.AlignmentTemplateImageFilePath, template);
-            var parameters = new AlignmentParameterList([new InputAlignmentParameter(), new SIFTAlignmentParameter(1) { MaxMatchPointCount = 50 }], AlignmentInputType.Image);
+            var parameters = new AlignmentParameterList([new InputAlignmentParameter(), new SIFTAlignmentParameter(1)], AlignmentInputType.Image);
             using var image = new OpenCvImage(scene.ImEncode(".png"));
 
             using var output = (AlignmentOutputData)Run(parameters, image, task);

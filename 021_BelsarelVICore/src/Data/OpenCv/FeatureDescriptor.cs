@@ -37,7 +37,7 @@ internal sealed class FeatureDescriptor : IFeatureDescriptor
         if (_Descriptors.Empty() || other._Descriptors.Empty()) return null;
 
         using var matcher = new BFMatcher(_NormType, crossCheck: true);
-        var matches = matcher.Match(_Descriptors, other._Descriptors).OrderBy(m => m.Distance).Take(Math.Max(maxMatchPointCount, 1)).ToList();
+        var matches = matcher.Match(_Descriptors, other._Descriptors).OrderBy(m => m.Distance).Take(maxMatchPointCount > 0 ? maxMatchPointCount : int.MaxValue).ToList();
         if (matches.Count < 2) return null;
 
         var from = matches.Select(m => new Point2f(_KeyPoints[m.QueryIdx].Pt.X, _KeyPoints[m.QueryIdx].Pt.Y)).ToArray();

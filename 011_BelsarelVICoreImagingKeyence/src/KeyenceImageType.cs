@@ -155,7 +155,7 @@ namespace Belsarel.VI.Core.Imaging.Keyence
             { nameof(SprfImageType.SprfGlossRatioImage), "検査画像光沢度合成画像" },
             { nameof(SprfImageType.SprfNormalImage), "検査画像法線画像" },
             { nameof(Cap3DImageType.Areascan3DImage), "凹凸画像(通常解像度)" },
-            { nameof(Cap3DImageType.Areascan2DImage), "凹凸画像(通常解像度)" },
+            { nameof(Cap3DImageType.Areascan2DImage), "輝度画像(通常解像度)" },
             { nameof(FilteredImageType.FilteredImage1), "画像フィルタ1" },
             { nameof(FilteredImageType.FilteredImage2), "画像フィルタ2" },
             { nameof(FilteredImageType.FilteredImage3), "画像フィルタ3" },
@@ -215,7 +215,7 @@ namespace Belsarel.VI.Core.Imaging.Keyence
             { nameof(SprfImageType.SprfGlossRatioImage), "SprfCalGloss" },
             { nameof(SprfImageType.SprfNormalImage), "SprfCalNormal" },
             { nameof(Cap3DImageType.Areascan3DImage), "Std3DImage" },
-            { nameof(Cap3DImageType.Areascan2DImage), "Std3DImage" },
+            { nameof(Cap3DImageType.Areascan2DImage), "Std2DImage" },
             { nameof(FilteredImageType.FilteredImage1), "Filtered1" },
             { nameof(FilteredImageType.FilteredImage2), "Filtered2" },
             { nameof(FilteredImageType.FilteredImage3), "Filtered3" },
@@ -324,10 +324,9 @@ namespace Belsarel.VI.Core.Imaging.Keyence
         public static int GetImageTypeIndex(string imageTypeName)
         {
             string imageType;
-            // Several ids share a display name (StdNormalImage and LtrxNormalImage, and
-            // Areascan3DImage and Areascan2DImage), so the reverse search may resolve to either id
-            // of such a pair. Whichever pair the dictionary yields first wins, and so the index
-            // returned for "LtrxNml" can be 0 rather than 1.
+            // StdNormalImage and LtrxNormalImage share a display name, so the reverse search may
+            // resolve to either id of that pair. Whichever pair the dictionary yields first wins,
+            // and so the index returned for "LtrxNml" can be 0 rather than 1.
             if (CultureInfo.CurrentCulture.Name == "ja-JP")
                 imageType = ImageTypeNameJapanese.Where(kv => kv.Value == imageTypeName).FirstOrDefault().Key;
             else

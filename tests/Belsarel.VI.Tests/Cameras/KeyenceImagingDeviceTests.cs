@@ -36,6 +36,14 @@ public class KeyenceImagingDeviceTests
     }
 
     [Fact]
+    public void Capture3DImageKindsHaveTheirOwnNamesAndAreFoundByThem()
+    {
+        var kinds = KeyenceImageType.GetKeyenceImageTypes(KeyenceCaptureMode.CAP3D.ToString()).Take(2).ToList();
+
+        Assert.Equal(new[] { 43, 44 }, kinds.Select(a => KeyenceImageType.GetImageTypeIndex(a.Name)));
+    }
+
+    [Fact]
     public void SettingsFileFilterPairsEachDescriptionWithItsPattern()
     {
         var parts = new KeyenceImagingDeviceConfig().SupportedFileTypeFilter.Split('|');

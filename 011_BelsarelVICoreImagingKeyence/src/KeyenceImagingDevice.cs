@@ -518,7 +518,7 @@ namespace Belsarel.VI.Core.Imaging.Keyence
         /// <summary>
         /// Maps UserSetDefault 0 to 3 to the PioCommand state treated as idle for that default;
         /// other values leave it null. Otherwise it polls every 300 ms until the state reads
-        /// NO_ERROR.
+        /// NO_ERROR, and throws once the device's timeout has passed.
         /// </summary>
         private void ResetDevice()
         {
@@ -542,10 +542,13 @@ namespace Belsarel.VI.Core.Imaging.Keyence
             string state = (string)RemoteGenicam["PioCommand"];
             if ("NO_ERROR" != state && FeatureOff != state)
             {
+                var time = DateTime.Now;
                 do
                 {
                     state = (string)RemoteGenicam["PioCommand"];
                     if ("NO_ERROR" == state) break;
+                    if ((DateTime.Now - time).TotalMilliseconds > Config.Timeout)
+                        throw new ApplicationException("Over timeout " + Config.Timeout + " ms");
                     Thread.Sleep(300);
                 } while (true);
             }

@@ -36,6 +36,29 @@ public class KeyenceImagingDeviceTests
     }
 
     [Fact]
+    public void ACameraLeftInAnErrorStateFailsToStartAfterItsTimeout()
+    {
+        using var system = new Keyence.NET.KglSystem();
+        system.find();
+        using var camera = new Keyence.NET.KglDevice();
+        camera.connect(system.getDeviceInfo(0).getIPAddress());
+        using var manager = new KeyenceImagingDeviceManager();
+        manager.Initialize();
+        var device = Assert.Single(manager.Devices);
+        device.Config.Timeout = 500;
+        camera.DeviceParameters["PioCommand"] = "ERROR";
+        try
+        {
+            Assert.True(Task.Run(device.StartCapturing).Wait(10000));
+            Assert.False(device.IsStartedCapturing);
+        }
+        finally
+        {
+            camera.DeviceParameters["PioCommand"] = "NO_ERROR";
+        }
+    }
+
+    [Fact]
     public void Capture3DImageKindsHaveTheirOwnNamesAndAreFoundByThem()
     {
         var kinds = KeyenceImageType.GetKeyenceImageTypes(KeyenceCaptureMode.CAP3D.ToString()).Take(2).ToList();

@@ -291,7 +291,7 @@ namespace Belsarel.VI.App.Common
             ValidationDataFilePath = validationDataFilePath;
 
             // To perform pre-learning
-            IsPretrain = true;
+            IsPretrain = taskData.TrainingParameters.IsPretrain;
 
             // Pretrained model file path
             PretrainFilePath = pretrainFilePath?.Replace("target", "pretrain_parameter");

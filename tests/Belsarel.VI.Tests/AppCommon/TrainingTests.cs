@@ -14,6 +14,7 @@ public class TrainingTests : IDisposable
         var task = new TaskData { Name = "glass", TaskType = TaskType.AnomalyDetection };
         task.TrainingParameters.TrainingDeviceName = "GPU_1";
         task.TrainingParameters.Contrast = 20;
+        task.TrainingParameters.IsPretrain = false;
         var path = Path.Combine(_Dir, "run", "parameters.json");
 
         new TrainingParametersPython(task, "stop", "weight.pkl", "current.pkl", "loss.csv", "train.txt", "crop.txt", "val.txt",
@@ -24,6 +25,7 @@ public class TrainingTests : IDisposable
         Assert.Contains("\"device_id\":\"gpu_1\"", json);
         Assert.Contains("\"aug_contrast\":0.2", json);
         Assert.Contains("\"aug_scale\":0", json);
+        Assert.Contains("\"pretrain_load\":false", json);
         Assert.Contains("\"pretrain_load_weightspath\":\"pretrain_parameter\\/pre.pt\"", json);
         Assert.Equal(1, task.TrainingParameters.TrainingDeviceIndex);
     }

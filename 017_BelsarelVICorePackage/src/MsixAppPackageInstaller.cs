@@ -59,7 +59,6 @@ namespace Belsarel.VI.Core.Package
                         // Removal of the old package runs first; a zero exit code marks it removed
                         // and skips the path redirection step.
                         process.StartInfo.Arguments = "$package = Get-AppXPackage '*" + EscapeForPowerShell(appPackage.Name) + "*'; Remove-AppxPackage $package.PackageFullName";
-                        process.StartInfo.Arguments += " '" + EscapeForPowerShell(filePath) + "'";
                         try
                         {
                         process.Start();  // Start process

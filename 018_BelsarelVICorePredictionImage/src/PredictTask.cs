@@ -590,11 +590,11 @@ public class PredictTask : ImageProcessingTask
                         foreach (var item in textDetectorOutput.Items)
                         {
                             var itemRect = item.ROI.Rect;
-                            if (ResizeSize != null)
+                            if (ResizeSize is not null and not 0)
                             {
                                 // Positive ResizeSize scales by that factor and negative by its
-                                // reciprocal, for example 2 doubles and -2 halves; zero would
-                                // divide by zero here.
+                                // reciprocal, for example 2 doubles and -2 halves; zero is no
+                                // resize.
                                 var magnification = ResizeSize > 0 ? ResizeSize.Value : 1.0 / -ResizeSize.Value;
                                 itemRect = new(
                                     (int)(itemRect.X * magnification),
@@ -728,7 +728,7 @@ public class PredictTask : ImageProcessingTask
         // Grayscale output has one channel, and TrainingChannel overrides both when set.
         if (IsGrayscale)
             imageChannelNum = 1;
-        if (ResizeSize != null)
+        if (ResizeSize is not null and not 0)
         {
             if (ResizeSize > 0)
                 size *= ResizeSize.Value;

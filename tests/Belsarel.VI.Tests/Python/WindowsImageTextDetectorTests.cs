@@ -1,5 +1,7 @@
 using Belsarel.VI.Core.Data.OpenCv;
 using Belsarel.VI.Core.Engine;
+using Belsarel.VI.Core.Prediction.Image;
+using Belsarel.VI.Core.Prediction.Image.Output;
 using OpenCvSharp;
 
 namespace Belsarel.VI.Tests.Python;
@@ -35,5 +37,33 @@ public class WindowsImageTextDetectorTests
         mat.ConvertTo(mat16, MatType.CV_16UC3, 257);
         using var image16 = new OpenCvImage(mat16.ToBytes(".png"));
         Assert.Equal(new[] { "HELL0", "W0RLD" }, ((IImageTextDetectorOutput)detector.Predict([image16]).Single()).Items.Select(i => i.Text));
+    }
+
+    /// <summary>Resize size 0 is no resize: the warm-up has an image and the boxes keep their size.</summary>
+    [Fact]
+    public void TextDetectionTaskWithoutResizeWarmsUpAndBoxesTheWordInTheImage()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            var task = new PredictTask(false, 0, null, false, null, null, null, null, null, new WindowsImageTextDetector("en", new Dictionary<string, string>()), "text", 3);
+            var runtimeFile = Path.Combine(dir, "text" + PredictRuntime.Extension);
+            new PredictRuntime { Tasks = [task], Version = PredictRuntime.MinimumVersion, ImageChannelNum = 3 }.Save(dir, runtimeFile);
+            using var runtime = PredictRuntime.LoadPredictRuntime(runtimeFile);
+            runtime.Initialize(Path.Combine(dir, PredictRuntime.FileName), "cpu");
+            using var mat = new Mat(300, 600, MatType.CV_8UC3, Scalar.All(255));
+            Cv2.PutText(mat, "HELLO", new Point(40, 110), HersheyFonts.HersheySimplex, 3, Scalar.All(0), 6);
+            using var image = new OpenCvImage(mat.ToBytes(".png"));
+
+            var item = Assert.Single(Assert.IsType<TextDetectionTaskOutput>(Assert.Single(runtime.Predict(image).TaskOutputs)).Regions.Single().Items);
+
+            Assert.Equal("HELLO", item.Text);
+            Assert.InRange(item.Rect.X, 30, 50);
+            Assert.InRange(item.Rect.Bottom, 105, 115);
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
     }
 }

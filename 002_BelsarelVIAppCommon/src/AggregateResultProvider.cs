@@ -524,17 +524,17 @@ namespace Belsarel.VI.App.Common
 
                         foreach (var data in datasetImages)
                         {
-                            // The casts, the score map load and the annotation clone run outside
-                            // the inner try. A failure there ends the whole export instead of
-                            // skipping the image.
-                            SegmentationAnnotationData annoData = (SegmentationAnnotationData)data.AnnotationData;
-                            using (var scoreMapImage = new Core.Data.OpenCv.OpenCvImage(((SegmentationPredictionData)data.PredictionData).ScoreMapImageFilePath))
+                            // A missing prediction or score map, or a failure while judging or
+                            // writing one image, is logged and that image gets no row. The export
+                            // then continues with the next image.
+                            try
                             {
-                                // The clone is owned and disposed here; annoData's own image is
-                                // not disposed by this code.
-                                using (var annoImage = annoData.AnnotationImage?.Clone())
+                                SegmentationAnnotationData annoData = (SegmentationAnnotationData)data.AnnotationData;
+                                using (var scoreMapImage = new Core.Data.OpenCv.OpenCvImage(((SegmentationPredictionData)data.PredictionData).ScoreMapImageFilePath))
                                 {
-                                    try
+                                    // The clone is owned and disposed here; annoData's own image is
+                                    // not disposed by this code.
+                                    using (var annoImage = annoData.AnnotationImage?.Clone())
                                     {
                                         var result = AggregateSegmentationResult.GetAggregateSegmentationResult(annoImage, scoreMapImage, threshold);
 
@@ -546,14 +546,11 @@ namespace Belsarel.VI.App.Common
 
                                         sw.WriteLine(resultStr);
                                     }
-                                    catch (Exception ex)
-                                    {
-                                        // A failure while judging or writing one image is logged
-                                        // and that image gets no row. The export then continues
-                                        // with the next image.
-                                        Core.Logging.LogManager.Logger.Error(Resource.AggregateResultProvider_ExportSegmentationCsv_ImageNotExist, ex);
-                                    }
                                 }
+                            }
+                            catch (Exception ex)
+                            {
+                                Core.Logging.LogManager.Logger.Error(Resource.AggregateResultProvider_ExportSegmentationCsv_ImageNotExist, ex);
                             }
                         }
                     }

@@ -47,13 +47,14 @@ public class DatasetTests : IDisposable
     }
 
     [Fact]
-    public async Task SegmentationResultsAreAggregatedIntoCsv()
+    public async Task SegmentationResultsAreAggregatedIntoCsvSkippingImagesWithoutPrediction()
     {
         var annotation = Write("a_anno.png", m => { Cv2.Circle(m, new Point(40, 60), 15, Scalar.All(255), -1); Cv2.Circle(m, new Point(100, 60), 15, Scalar.All(255), -1); });
         var scores = Write("a_score.png", m => { Cv2.Circle(m, new Point(40, 60), 12, Scalar.All(200), -1); Cv2.Rectangle(m, new Rect(160, 10, 20, 20), Scalar.All(200), -1); });
         var images = new List<IDatasetImage>
         {
             new DatasetImage("a.png", null, null, new SegmentationAnnotationData { AnnotationImageFilePath = annotation, DetectStatus = DetectStatus.Detect, IsTrain = true }, new SegmentationPredictionData(scores), "first"),
+            new DatasetImage("unpredicted.png", null, null, new SegmentationAnnotationData(), null, null),
             new DatasetImage("b.png", null, null, new SegmentationAnnotationData(), new SegmentationPredictionData(scores), null),
         };
         var header = new AggregateSegmentationResultHeader { FileName = "file", IsTrain = "train", AnnotationDetectedStatus = "status", JudgmentHeader = "judgment",

@@ -38,13 +38,13 @@ public class KeyenceImagingDeviceTests
     [Fact]
     public void ACameraLeftInAnErrorStateFailsToStartAfterItsTimeout()
     {
+        using var manager = new KeyenceImagingDeviceManager();
+        manager.Initialize();
+        var device = Assert.Single(manager.Devices);
         using var system = new Keyence.NET.KglSystem();
         system.find();
         using var camera = new Keyence.NET.KglDevice();
         camera.connect(system.getDeviceInfo(0).getIPAddress());
-        using var manager = new KeyenceImagingDeviceManager();
-        manager.Initialize();
-        var device = Assert.Single(manager.Devices);
         device.Config.Timeout = 500;
         camera.DeviceParameters["PioCommand"] = "ERROR";
         try

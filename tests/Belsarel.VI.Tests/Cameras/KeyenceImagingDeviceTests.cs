@@ -36,7 +36,7 @@ public class KeyenceImagingDeviceTests
     }
 
     [Fact]
-    public void ACameraLeftInAnErrorStateFailsToStartAfterItsTimeout()
+    public async Task ACameraLeftInAnErrorStateFailsToStartAfterItsTimeout()
     {
         using var manager = new KeyenceImagingDeviceManager();
         manager.Initialize();
@@ -49,7 +49,8 @@ public class KeyenceImagingDeviceTests
         camera.DeviceParameters["PioCommand"] = "ERROR";
         try
         {
-            Assert.True(Task.Run(device.StartCapturing).Wait(10000));
+            var start = Task.Run(device.StartCapturing);
+            Assert.Same(start, await Task.WhenAny(start, Task.Delay(10000)));
             Assert.False(device.IsStartedCapturing);
         }
         finally
